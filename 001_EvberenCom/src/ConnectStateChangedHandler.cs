@@ -1,0 +1,7 @@
+namespace Evberen.Com
+{
+    /// <summary>
+    /// Eventhandler declaration.
+    /// </summary>
+    public delegate void ConnectStateChangedHandler(object sender, bool success);
+}
