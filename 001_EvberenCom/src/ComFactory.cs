@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Evberen.Com;
-using Evberen.Com.PD_ALI;
 
 namespace Evberen.Com
 {

@@ -30,6 +30,17 @@ namespace Evberen.Com
         FILE_ATTRIBUTE_COMPRESSED   = 2048,
         FILE_ATTRIBUTE_OFFLINE      = 4096,
         FILE_ATTRIBUTE_NOT_CONTENT_INDEXED  = 8192,
-        FILE_ATTRIBUTE_ENCRYPTED    = 16384
+        FILE_ATTRIBUTE_ENCRYPTED    = 16384,
+        // The names that Evberen.IO uses, as in System.IO.FileAttributes.
+        ReadOnly            = FILE_ATTRIBUTE_READONLY,
+        Hidden              = FILE_ATTRIBUTE_HIDDEN,
+        System              = FILE_ATTRIBUTE_SYSTEM,
+        Archive             = FILE_ATTRIBUTE_ARCHIVE,
+        Device              = FILE_ATTRIBUTE_DEVICE,
+        Normal              = FILE_ATTRIBUTE_NORMAL,
+        Compressed          = FILE_ATTRIBUTE_COMPRESSED,
+        Offline             = FILE_ATTRIBUTE_OFFLINE,
+        NotContentIndexed   = FILE_ATTRIBUTE_NOT_CONTENT_INDEXED,
+        Encrypted           = FILE_ATTRIBUTE_ENCRYPTED
     }
 }

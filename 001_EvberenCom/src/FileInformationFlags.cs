@@ -16,6 +16,10 @@ namespace Evberen.Com
         FILE_NONE       = 0,
         FILE_FILE       = 1,
         FILE_DIRECTORY  = 2,
-        FILE_DRIVE      = 3
+        FILE_DRIVE      = 3,
+        // The names that Evberen.IO and Evberen.PDBackUp.Core use.
+        NotAnswered     = FILE_NONE,
+        NotDirectory    = FILE_FILE,
+        Directory       = FILE_DIRECTORY
     }
 }

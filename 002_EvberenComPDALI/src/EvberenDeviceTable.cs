@@ -17,6 +17,14 @@ namespace Evberen.Com.PDALI
 		}
 
 		/// <summary>
+		/// A new, empty native table.
+		/// </summary>
+		public unsafe EvberenDeviceTable ()
+		{
+			m_pdt = (DeviceTable*)Module.@new((uint)sizeof(DeviceTable));
+		}
+
+		/// <summary>
 		/// Returns whatever the native add call reports; a value of 0 or an index is not
 		/// interpreted here.
 		/// </summary>
@@ -278,12 +286,11 @@ namespace Evberen.Com.PDALI
 			return true;
 		}
 		/// <summary>
-		/// Suppresses finalization first so the explicit Finalize call runs only once.
+		/// The table belongs to its owner, so there is nothing to finalize.
 		/// </summary>
 		public void __dtor()
 		{
 			GC.SuppressFinalize(this);
-			Finalize();
 		}
 		private unsafe DeviceTable *m_pdt;
 	}

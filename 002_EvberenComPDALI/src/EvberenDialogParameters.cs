@@ -115,7 +115,6 @@ namespace Evberen.Com.PDALI
     public void __dtor()
     {
       GC.SuppressFinalize(this);
-      this.Finalize();
     }
     private unsafe DialogParameters *m_pdp;
     private unsafe DeviceTable *m_pAllDt;

@@ -13,6 +13,13 @@ namespace Evberen.Com.PDALI
 		{
 			m_pgdtcpip = pgdtcpip;
 		}
+		public unsafe EvberenGatewayDataTcpIp (string address, ulong messagePort, ulong servicePort)
+		{
+			m_pgdtcpip = (GatewayDataTcpIp*)Module.@new((uint)Size);
+			Address = address;
+			MessagePort = messagePort;
+			ServicePort = servicePort;
+		}
 		public unsafe string Address {
 			// The address copy is capped at 260 bytes, the space left after the two ports in the
 			// 0x108-byte block.
@@ -50,7 +57,6 @@ namespace Evberen.Com.PDALI
 		public void __dtor()
 		{
 			GC.SuppressFinalize(this);
-			Finalize();
 		}
 		private unsafe GatewayDataTcpIp *m_pgdtcpip;
 	}

@@ -144,7 +144,6 @@ namespace Evberen.Com.PDALI
     public void __dtor()
     {
       GC.SuppressFinalize(this);
-      this.Finalize();
     }
     private unsafe GatewayParameters *m_pgp;
     private unsafe DeviceTable *m_pdtAllDevices;

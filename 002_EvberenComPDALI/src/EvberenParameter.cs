@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
+using EvberenModule = global::Module;
 
 namespace Evberen.Com.PDALI
 {
@@ -149,6 +150,39 @@ namespace Evberen.Com.PDALI
         public unsafe int GetInternalParameterType()
         {
             return EvberenModule.Parameter_GetInternalDataType(m_pp);
+        }
+
+        public unsafe ulong GetSize()
+        {
+            return m_pp->GetSize();
+        }
+
+        public unsafe string GetTypeText()
+        {
+            return m_pp->GetTypeText();
+        }
+
+        public unsafe string GetValueText()
+        {
+            return m_pp->GetValueText();
+        }
+
+        /// <summary>
+        /// The step is narrowed to int.
+        /// </summary>
+        public unsafe void Inc(long lInc)
+        {
+            m_pp->Inc((int)lInc);
+        }
+
+        public unsafe void First()
+        {
+            m_pp->First();
+        }
+
+        public unsafe void Last()
+        {
+            m_pp->Last();
         }
     };
 
@@ -580,6 +614,15 @@ namespace Evberen.Com.PDALI
         public unsafe EvberenParameterEnumVal(EnumVal* pp)
         {
             m_pp = pp;
+        }
+
+        /// <summary>
+        /// A value of its own, not tied to an enum parameter.
+        /// </summary>
+        public unsafe EvberenParameterEnumVal(long l, string psz)
+        {
+            m_pp = (EnumVal*)EvberenModule.New(sizeof(EnumVal));
+            Set(l, psz);
         }
 
         public unsafe long GetValue() 

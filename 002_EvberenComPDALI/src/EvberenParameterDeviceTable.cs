@@ -12,11 +12,14 @@ namespace Evberen.Com.PDALI
 	/// </summary>
 	public class EvberenParameterDeviceTable: EvberenParameter
 	{
+		public unsafe EvberenParameterDeviceTable(ParameterDeviceTable* pp) : base((Parameter*)pp)
+		{
+			m_pp = pp;
+		}
 
 		public void __dtor()
 		{
 			GC.SuppressFinalize(this);
-			Finalize();
 		}
 		private unsafe ParameterDeviceTable *m_pp;
 	}

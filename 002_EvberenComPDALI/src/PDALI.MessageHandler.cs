@@ -17,6 +17,8 @@ namespace Evberen.Com.PDALI
                 // Default CreateParams give a window with no visible parts, which is used only for
                 // its handle.
                 System.Windows.Forms.CreateParams cp = new System.Windows.Forms.CreateParams();
+                // Mono cannot create a window without a caption.
+                cp.Caption = "";
                 // Create the handle for the window.
                 CreateHandle(cp);
             }
@@ -50,6 +52,15 @@ namespace Evberen.Com.PDALI
                 {
                     base.WndProc(ref aMessage);
                 }
+            }
+
+            /// <summary>
+            /// A user message that the layer did not send is reported and gets the default handling.
+            /// </summary>
+            private void handleUnexptectedMessage(ref System.Windows.Forms.Message aMessage)
+            {
+                System.Diagnostics.Debug.WriteLine("PDALI: unexpected message " + aMessage.Msg);
+                DefWndProc(ref aMessage);
             }
         }
     }

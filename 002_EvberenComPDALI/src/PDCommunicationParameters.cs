@@ -7,7 +7,8 @@ using Evberen.Com.PDALI;
 namespace Evberen.Com.PDALI
 {
   /// <summary>
-  /// Ties a native parameter object to its dialog parameters; Dispose runs only the finalizer path.
+  /// Ties a native parameter object to its dialog parameters; the native object belongs to the
+  /// layer, so Dispose has nothing to release.
   /// </summary>
   public class PDCommunicationParameters : IDisposable
   {
@@ -22,7 +23,6 @@ namespace Evberen.Com.PDALI
     }
     public virtual void Dispose ()
     {
-      Finalize();
     }
     [return: MarshalAs (UnmanagedType.U1)]
     public unsafe bool DisplayCommunicationParametersDlg (IntPtr parentHWND)
@@ -81,7 +81,6 @@ namespace Evberen.Com.PDALI
     public void __dtor()
     {
       GC.SuppressFinalize(this);
-      this.Finalize();
     }
       private unsafe CCommunicationParameters* m_pUnmanaged;
       private EvberenDialogParameters m_pEvberenDialogParameters;

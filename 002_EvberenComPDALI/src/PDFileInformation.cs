@@ -11,7 +11,23 @@ namespace Evberen.Com.PDALI
   /// </summary>
   public class PDFileInformation
   {
+    public unsafe PDFileInformation ()
+    {
+      m_pUnmanagedFileInformation = (CFileInformation*)Module.@new((uint)sizeof(CFileInformation));
+    }
+    ~PDFileInformation ()
+    {
+      Release();
+    }
 		#region Public
+    /// <summary>
+    /// The name after the last backslash; a drive such as "ide0:\" is its own name.
+    /// </summary>
+    public string GetFileName ()
+    {
+      string name = GetFileNameWithDeviceAndDir();
+      return name.EndsWith(":\\") ? name : name.Substring(name.LastIndexOf('\\') + 1);
+    }
     public unsafe IntPtr GetUnmanagedFileInformation ()
     {
       return new IntPtr ((void *) this.m_pUnmanagedFileInformation);
@@ -29,7 +45,7 @@ namespace Evberen.Com.PDALI
     public unsafe string GetFileNameWithDeviceAndDir ()
     {
       // Decodes the native char string with the system default code page.
-      return new string (*(sbyte**) ((byte*)m_pUnmanagedFileInformation + 4));
+      return new string ((sbyte*) *(int*) ((byte*)m_pUnmanagedFileInformation + 4));
     }
     [return: MarshalAs(UnmanagedType.U1)]
     public unsafe bool GetFileExists ()
@@ -64,7 +80,12 @@ namespace Evberen.Com.PDALI
     public void __dtor()
     {
       GC.SuppressFinalize(this);
-      this.Finalize();
+      Release();
+    }
+    private unsafe void Release ()
+    {
+      m_pUnmanagedFileInformation->Free();
+      Module.delete(m_pUnmanagedFileInformation);
     }
       private unsafe CFileInformation* m_pUnmanagedFileInformation;
 }

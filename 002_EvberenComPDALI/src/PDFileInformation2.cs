@@ -9,7 +9,23 @@ namespace Evberen.Com.PDALI
   /// </summary>
   public class PDFileInformation2
   {
+    public unsafe PDFileInformation2 ()
+    {
+      m_pUnmanagedFileInformation2 = (CFileInformation2*)Module.@new((uint)sizeof(CFileInformation2));
+    }
+    ~PDFileInformation2 ()
+    {
+      Release();
+    }
 		#region Public
+    /// <summary>
+    /// The name after the last backslash; a drive such as "ide0:\" is its own name.
+    /// </summary>
+    public string GetFileName ()
+    {
+      string name = GetFileNameWithDeviceAndDir();
+      return name.EndsWith(":\\") ? name : name.Substring(name.LastIndexOf('\\') + 1);
+    }
     public unsafe IntPtr GetUnmanagedFileInformation2 (  )
     {
       return new IntPtr ((void *) this.m_pUnmanagedFileInformation2);
@@ -22,7 +38,7 @@ namespace Evberen.Com.PDALI
     }
     public unsafe string GetFileNameWithDeviceAndDir ()
     {
-      return new string (*(sbyte**) ((byte*)m_pUnmanagedFileInformation2 + 4));
+      return new string ((sbyte*) *(int*) ((byte*)m_pUnmanagedFileInformation2 + 4));
     }
     public unsafe ulong GetFlags ()
     {
@@ -56,7 +72,12 @@ namespace Evberen.Com.PDALI
     public void __dtor()
     {
       GC.SuppressFinalize(this);
-      this.Finalize();
+      Release();
+    }
+    private unsafe void Release ()
+    {
+      m_pUnmanagedFileInformation2->Free();
+      Module.delete(m_pUnmanagedFileInformation2);
     }
       private unsafe CFileInformation2* m_pUnmanagedFileInformation2;
 }

@@ -42,7 +42,6 @@ namespace Evberen.Com.PDALI
 		public void __dtor()
 		{
 			GC.SuppressFinalize(this);
-			Finalize();
 		}
 		private ArrayList m_pFileInformation2List;
 	}

@@ -43,7 +43,6 @@ namespace Evberen.Com.PDALI
     public void __dtor()
     {
       GC.SuppressFinalize(this);
-      this.Finalize();
     }
     public ArrayList m_pFileInformationList;
   }

@@ -13,6 +13,15 @@ namespace Evberen.Com.PDALI
   /// </summary>
   public class PDParameter
   {
+    public unsafe PDParameter (uint logicalAddress, uint size)
+    {
+      m_pUnmanagedPara = (PacDriveParameter*)Module.@new((uint)sizeof(PacDriveParameter));
+      m_pUnmanagedPara->Init(logicalAddress, (int)size);
+    }
+    ~PDParameter ()
+    {
+      Release();
+    }
 		#region Public
     public unsafe uint Size {
       set { Module.xt(m_pUnmanagedPara, (int)value); }
@@ -103,6 +112,13 @@ namespace Evberen.Com.PDALI
     {
       return Module.yj(m_pUnmanagedPara);
     }
+    /// <summary>
+    /// The data up to its first zero byte.
+    /// </summary>
+    public unsafe string GetAsSTRING ()
+    {
+      return Module.CopyUmmanagedToManagedString(m_pUnmanagedPara->GetAsSTRING());
+    }
     public unsafe uint GetAsDT ()
     {
       return (uint)Module.yk(m_pUnmanagedPara);
@@ -111,7 +127,12 @@ namespace Evberen.Com.PDALI
     public void __dtor()
     {
       GC.SuppressFinalize(this);
-      this.Finalize();
+      Release();
+    }
+    private unsafe void Release ()
+    {
+      m_pUnmanagedPara->Free();
+      Module.delete(m_pUnmanagedPara);
     }
 		#region Private
 		private unsafe PacDriveParameter *m_pUnmanagedPara;

@@ -234,7 +234,7 @@ namespace Evberen.Com.PDALI
 
 		public bool SetModemConnection( string name )
 		{
-			string ipaddress = Defines.Communication.ModemIpAddress;
+			string ipaddress = Evberen.Utility.Defines.Communication.ModemIpAddress;
 			return SetTcpIpConnection( ipaddress, name );
 		}
 

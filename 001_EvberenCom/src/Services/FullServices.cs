@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Evberen.Utility;
 using System.IO;
 using System.Net;
-using Evberen.Com.PD_ALI;
 
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Evberen.Utility.Misc;
-using Evberen.Com.PD_ALI;
 using Evberen.Com.PDALI;
 
 

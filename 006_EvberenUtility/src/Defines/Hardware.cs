@@ -17,7 +17,7 @@ namespace Evberen.Utility.Defines
 		};
 
 		/// <summary>
-		/// Members after None take implicit values 1 to 6; inserting one renumbers all later
+		/// Members after None take implicit values from 1 on; inserting one renumbers all later
 		/// members.
 		/// </summary>
 		public enum ControllerTargetTypes : int 
@@ -28,7 +28,23 @@ namespace Evberen.Utility.Defines
 			C400, 
 			C600, 
 			C400600, 
-			P600 
+			P600,
+			C6001,
+			C6002,
+			P350,
+			C310,
+			S510,
+			PC,
+			PCT_EXAX,
+			P600DPC31,
+			Unknown,
+			Default = None,
+			// The D350 types are bit masks: an image for one of them runs on every type that
+			// carries its bits, and D350SL carries both.
+			D350C2 = 0x100,
+			D350C21 = 0x200,
+			D350C3 = 0x400,
+			D350SL = D350C21 | D350C3
 		};
 
 		public static ControllerTargetTypes ParseControllerType(string controllerType)

@@ -28,6 +28,26 @@ namespace Evberen.Utility.Misc {
 				return null;
 			}
 		}
+
+		/// <summary>
+		/// Ends every running copy of the old netmanage tool (PD-Netmanage.exe, PDCNetmanage.exe),
+		/// which holds the ports the netmanage server needs. True when none runs any more after
+		/// the timeout (ms).
+		/// </summary>
+		public static bool KillOldNetmanageTool(int timeout) {
+			try	{
+				foreach (string name in new string[] { "PD-Netmanage", "PDCNetmanage" }) {
+					foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcessesByName(name)) {
+						process.Kill();
+						if (!process.WaitForExit(timeout))
+							return false;
+					}
+				}
+				return true;
+			} catch	{
+				return false;
+			}
+		}
 	}
 	#endregion
 }

@@ -6,7 +6,7 @@ using System.Collections;
 using System.Reflection;
 using System.Text;
 
-using Evberen.Utility.Logging;
+using Evberen.Utility.Logger;
 
 namespace Evberen.Utility.Printing
 {

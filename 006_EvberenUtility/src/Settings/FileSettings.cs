@@ -7,7 +7,7 @@ using System.Xml;
 
 using Evberen.Utility;
 using Evberen.Utility.Misc;
-using Evberen.Utility.Logging;
+using Evberen.Utility.Logger;
 
 namespace Evberen.Utility.Settings
 {

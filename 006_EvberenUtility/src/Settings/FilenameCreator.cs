@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.IO;
 using Evberen.Utility.Misc;
-using Evberen.Utility.Defines.Hardware;
+using static Evberen.Utility.Defines.Hardware;
 
 namespace Evberen.Utility.Settings
 {

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 
 
-namespace Ini
+namespace Evberen.Utility.Ini
 {
 
 	/// <summary>

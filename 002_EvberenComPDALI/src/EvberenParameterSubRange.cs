@@ -1,0 +1,10 @@
+namespace Evberen.Com.PDALI
+{
+    public partial class EvberenParameterSubRange : EvberenParameter
+    {
+        public unsafe EvberenParameterSubRange(ParameterSubRange* pp) : base((Parameter*)pp)
+        {
+            m_pp = pp;
+        }
+    };
+}

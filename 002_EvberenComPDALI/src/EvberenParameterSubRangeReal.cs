@@ -1,0 +1,10 @@
+namespace Evberen.Com.PDALI
+{
+    public partial class EvberenParameterSubRangeReal : EvberenParameter
+    {
+        public unsafe EvberenParameterSubRangeReal(ParameterSubRangeReal* pp) : base((Parameter*)pp)
+        {
+            m_pp = pp;
+        }
+    };
+}

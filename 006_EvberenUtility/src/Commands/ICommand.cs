@@ -1,0 +1,7 @@
+namespace Evberen.Utility.Commands
+{
+	public interface ICommand
+	{
+		void Execute();
+	}
+}

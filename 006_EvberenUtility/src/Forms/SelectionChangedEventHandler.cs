@@ -1,0 +1,4 @@
+namespace Evberen.Utility.Forms
+{
+	public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
+}

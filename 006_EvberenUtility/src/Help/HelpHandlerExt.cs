@@ -1,0 +1,4 @@
+namespace Evberen.Utility.Help
+{
+	public delegate void HelpHandlerExt(object sender, HelpEventArgsExt helpEventArgsExt);
+}

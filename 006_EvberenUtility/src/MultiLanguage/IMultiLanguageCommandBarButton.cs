@@ -1,0 +1,6 @@
+namespace Evberen.Utility.MultiLanguage
+{
+	public interface IMultiLanguageCommandBarButton : IMultiLanguageCommandBarItem
+	{
+	}
+}

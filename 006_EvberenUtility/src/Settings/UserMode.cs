@@ -1,0 +1,7 @@
+namespace Evberen.Utility.Settings
+{
+	public enum UserMode
+	{
+		None
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+
+namespace Evberen.Tests.Common
+{
+	/// <summary>
+	/// Writes a sample controller folder for the PD-ALI stand-in (stubs/Win2PDLayer) and points
+	/// the stand-in at it through the environment variable EVBEREN_CONTROLLER_DIR.
+	/// </summary>
+	public static class ControllerFolder
+	{
+		public const string Setting = "EVBEREN_CONTROLLER_DIR";
+
+		/// <summary>
+		/// Creates the folder in a new temp directory, sets the variable and returns the path.
+		/// </summary>
+		public static string Create()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "evberen-controller-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(dir, "ide0", "Logs"));
+			File.WriteAllText(Path.Combine(dir, "ide0", "boot.ini"), "[boot]\nkernel=kernelC1\n");
+			File.WriteAllText(Path.Combine(dir, "ide0", "Logs", "messages.log"), "system started\n");
+			File.WriteAllText(Path.Combine(dir, "controller.ini"), "type=C400\nfirmware=V01.24.33.F0\niec=stopped\n");
+			File.WriteAllText(Path.Combine(dir, "messagelogger.txt"),
+				"Messagelogger C400\n" +
+				"No;Date;Time;Class;Code;Source;Axis;Text\n" +
+				"1;2026-01-05;10:00:01;Info;100;System;0;Controller started\n" +
+				"2;2026-01-05;10:00:05;Error;8012;Sercos;1;Axis 1 not ready\n");
+			File.WriteAllText(Path.Combine(dir, "sercos.xml"),
+				"<SERCOS_CONFIG_INFO_VERSION1><SCI>" +
+				"<SCI_ENTRY LogAdr=\"0x02010001\" DeviceType=\"1\" Address=\"1\" PhysicalPosition=\"0\" Name=\"Axis1\" />" +
+				"<SCI_ENTRY LogAdr=\"0x02010002\" DeviceType=\"1\" Address=\"2\" PhysicalPosition=\"0\" Name=\"Axis2\" />" +
+				"<SCI_ENTRY LogAdr=\"0x02010003\" DeviceType=\"2\" Address=\"3\" PhysicalPosition=\"0\" Name=\"Module3\" />" +
+				"</SCI></SERCOS_CONFIG_INFO_VERSION1>");
+			File.WriteAllText(Path.Combine(dir, "parameters.txt"),
+				"# logical address = value\n" +
+				"0x02020048 = \"ring closed\"\n" +
+				"0x00010001 = 42\n" +
+				"0x00010002 = 1.5\n");
+			Environment.SetEnvironmentVariable(Setting, dir);
+			return dir;
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using System;
+using Evberen.Utility.Commands;
+using Evberen.Utility.Commands.CommandLine;
+using Xunit;
+
+namespace Evberen.Tests.Utility
+{
+	public class CommandLineTests
+	{
+		class Command : IBatchCommand
+		{
+			string name;
+			public string[] Arguments;
+
+			public Command(string name)
+			{
+				this.name = name;
+			}
+
+			public string Name { get { return name; } }
+			public Guid Category { get { return Guid.Empty; } }
+			public string[] ArgumentNames { get { return new string[] { "file", "port" }; } }
+			public string Description { get { return "test"; } }
+			public string CommandLineDescription { get { return "-" + name + " -file name -port number"; } }
+			public void Execute(string[] args) { Arguments = args; }
+		}
+
+		[Fact]
+		public void TheNamedCommandRunsWithItsArguments()
+		{
+			Command open = new Command("open");
+			Command connect = new Command("connect");
+			CommandLineManager manager = new CommandLineManager(new CommandLineParser(new string[] { "-connect", "-port", "502" }));
+			manager.AddCommand(open);
+			manager.AddCommand(connect);
+
+			manager.Execute();
+
+			Assert.Null(open.Arguments);
+			Assert.Equal(new string[] { null, "502" }, connect.Arguments);
+		}
+	}
+}
