@@ -8,15 +8,17 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Timers;
 
-using Evberen.Netmanage.Core.Communication.CommunicationServer;
+using static Evberen.Netmanage.Core.Communication.CommunicationServer;
 using Evberen.Netmanage.Core.Communication.Protocol;
 using Evberen.Netmanage.Core.Controller;
+using Evberen.Netmanage.Core.Converter;
 using Evberen.Netmanage.Core.Exceptions;
 using Evberen.Netmanage.Core.Reference;
 using Evberen.Utility.Logger;
 using Evberen.Utility.Settings;
 using Evberen.Utility.Misc;
 
+using Process = Evberen.Utility.Misc.Process;
 using Request = Evberen.Netmanage.Core.Communication.Request;
 using Evberen.Netmanage.Core.Communication;
 
@@ -156,7 +158,7 @@ namespace Evberen.Netmanage.Core
             string common = Path.Combine(EvberenPreferences.EvberenCommonProgramFilesPath, "PD-Netmanage");
 
             Version settingsVersion = new Version(InitialSettingsVersion);
-            string[] directories = Directory.GetDirectories(common);
+            string[] directories = Directory.Exists(common) ? Directory.GetDirectories(common) : new string[0];
             foreach (string directory in directories)
             {
                 try
@@ -786,7 +788,7 @@ namespace Evberen.Netmanage.Core
             string netmanageServerPath = CoreEntry.NetmanageServerPath;
             if (File.Exists(netmanageServerPath) == false)
             {
-                netmanageServerPath = "..\\..\\..\\Evberen.NetmanageServer\\bin\\Debug\\" + netmanageServerPath;
+                netmanageServerPath = Path.Combine(Path.GetDirectoryName(typeof(CoreEntry).Assembly.Location), "PD-NetmanageServer.exe");
 
                 if (File.Exists(netmanageServerPath) == false)
                     return false;

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Collections;
 using System.Windows.Forms;
-using Evberen.Utility.Defines.Hardware;
+using static Evberen.Utility.Defines.Hardware;
 using Evberen.Utility.Forms;
 using Evberen.Utility.Misc;
 using Evberen.Utility.Logger;

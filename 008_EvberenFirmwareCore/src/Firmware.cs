@@ -1,5 +1,5 @@
 using System;
-using Evberen.Utility.Defines.Hardware;
+using static Evberen.Utility.Defines.Hardware;
 using Evberen.Utility.Misc;
 using System.IO;
 using System.Collections;

@@ -411,8 +411,7 @@ namespace Evberen.PDBackUp.Core
         throw new ImageException(errorMessage);
       }
 
-      // The space before the backslash is part of the path string passed to DirectoryInfo.
-      DirectoryInfo dir = new DirectoryInfo(ImageDirectory + " \\");
+      DirectoryInfo dir = new DirectoryInfo(ImageDirectory + "\\");
       FileInfo[] files = GetAllFiles(dir);
 
       long totalFileSize = GetTotalFileSize(files);
@@ -565,7 +564,7 @@ namespace Evberen.PDBackUp.Core
 
       ClearController();
 
-      DirectoryInfo dir = new DirectoryInfo(ImageDirectory + " \\");
+      DirectoryInfo dir = new DirectoryInfo(ImageDirectory + "\\");
       FileInfo[] files = GetAllFiles(dir);
 
       long totalFileSize = GetTotalFileSize(files);
@@ -591,7 +590,7 @@ namespace Evberen.PDBackUp.Core
           return;
         }
 
-        string dest = "IDE0:\\" + fi.FullName.Substring(ImageDirectory.Length + 1);
+        string dest = "IDE0:\\" + fi.FullName.Substring(ImageDirectory.Length + 1).Replace(Path.DirectorySeparatorChar, '\\');
 
         string destDir = dest.Substring(0, dest.LastIndexOf("\\"));
         globalProgress.ActionDescription = buildingTemplate.Replace("%dir%", destDir);
@@ -961,7 +960,7 @@ namespace Evberen.PDBackUp.Core
     /// </summary>        
     public bool ExplorerView()
     {
-      Process p = new Process();
+      System.Diagnostics.Process p = new System.Diagnostics.Process();
       p.EnableRaisingEvents = false;
       p.StartInfo.FileName = "explorer.exe";
       string dirpath = ImageDirectory + "\\";
@@ -1390,7 +1389,7 @@ namespace Evberen.PDBackUp.Core
       // The path is created relative to the drive root with a single call, so all missing levels
       // are made.
       string rootWithoutDot = directory.FullName.Substring(root.Name.Length);
-      root.CreateSubdirectory(rootWithoutDot);       
+      Directory.CreateDirectory(Path.Combine(root.FullName, rootWithoutDot));
     }
 
     private long GetTotalFileSize(FileInfo[] files)

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using Evberen.Netmanage;
+using Evberen.Utility.Misc;
 
 namespace Evberen.NetmanageServer
 {

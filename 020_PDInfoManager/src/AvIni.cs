@@ -3,7 +3,7 @@ namespace PDInfoManager
 	/// <summary>
 	/// An INI wrapper with a language. Enum texts are read from keys like "Text3.English".
 	/// </summary>
-	public class AvIni : Ini.IniHash
+	public class AvIni : Evberen.Utility.Ini.IniHash
 	{
 		protected string language = "English";
 

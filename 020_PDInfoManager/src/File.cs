@@ -37,10 +37,10 @@ namespace PDInfoManager
 
 			nameOnly += ".xml";
 
-			int lastSlash = nameOnly.LastIndexOf(@"\");
+			int lastSlash = nameOnly.LastIndexOfAny(new char[] { '\\', '/' });
 			if (lastSlash != -1) nameOnly = nameOnly.Substring(lastSlash + 1);
 
-			ICSharpCode.SharpZipLib.Checksums.Crc32 crc = new ICSharpCode.SharpZipLib.Checksums.Crc32();
+			ICSharpCode.SharpZipLib.Checksum.Crc32 crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
 			ZipOutputStream s = new ZipOutputStream(System.IO.File.Create(zipFilename));
 			s.SetLevel(6); // 0 - store only to 9 - means best compression
 

@@ -420,7 +420,7 @@ namespace PDInfoManager
 
             bool convert = false;
             Evberen.Com.GatewayParameterTypes partype = dlgOut.pgpOut.Type;
-            if (partype == Evberen.Com.GatewayParameterTypes.TCPIPPAR || partype == Evberen.Com.GatewayParameterTypes.NOPAR)
+            if (partype == Evberen.Com.GatewayParameterTypes.GC_TCPIP || partype == Evberen.Com.GatewayParameterTypes.GC_VOID)
             {
                 // parameter speziell aufbereiten
 
@@ -435,7 +435,7 @@ namespace PDInfoManager
                     diag.SetTcpIpConnection(ipaddr, description);
                     convert = true;
                 }
-                else if (guid == new Guid("{557de2f1-b3d3-11d2-81d9-006008e7de53}") && ipaddr != MODEM_IP)
+                else if (guid == new Guid("{557de2f1-b3d3-11d2-81d9-006008e7de53}") && ipaddr == MODEM_IP)
                 {
                     diag.SetModemConnection(description);
                     convert = true;
@@ -1008,13 +1008,9 @@ namespace PDInfoManager
                         if (success == false && error == ApplicationDataReader.Errors.FatalComError)
                             return;
 
-                        // An application error is stored as the reader's message text, not as an
-                        // Errors value, so the list handed to UpdateDataFinished can mix strings
-                        // and enum values.
-                        if (error == ApplicationDataReader.Errors.ApplicationError)
-                            errorList.Add(applicationDataReader.IECApplicationErrorMessage);
-                        else
-                            errorList.Add(TranslateApplicationDataError(error));
+                        // The reader has already written an application error's message text to
+                        // the connection log; the list holds only Errors values.
+                        errorList.Add(TranslateApplicationDataError(error));
                     }
 
                     // Application data failures other than fatal ones do not stop the sequence;

@@ -9,7 +9,7 @@ using Evberen.Utility.Misc;
 using Evberen.Utility.MultiLanguage;
 using Evberen.Utility.Settings;
 using PDInfoManager.Exceptions;
-using Ini;
+using Evberen.Utility.Ini;
 
 namespace PDInfoManager
 {
@@ -114,7 +114,7 @@ namespace PDInfoManager
 
 			string path = Global.ExternalResourcePath + @"\" + CONFIG_FILE_RELATIVE_PATH + @"\";
 			Stream stream;
-			if (File.Exists(path + @"\" + TARGET_VERSIONS_INI_NAME))
+			if (System.IO.File.Exists(path + @"\" + TARGET_VERSIONS_INI_NAME))
 				stream = new FileStream(path + @"\" + TARGET_VERSIONS_INI_NAME, FileMode.Open, FileAccess.Read);
 				else stream = asm.GetManifestResourceStream(OV_INI_ASSEMBLY_PATH + @"." + TARGET_VERSIONS_INI_NAME);
 			
@@ -196,7 +196,7 @@ namespace PDInfoManager
 				string path = Global.ExternalResourcePath + @"\" + CONFIG_FILE_RELATIVE_PATH + @"\";
 
 				Stream stream;
-				if (File.Exists(path + @"\" + avIniFilename))
+				if (System.IO.File.Exists(path + @"\" + avIniFilename))
 					stream = new FileStream(path  + @"\" + avIniFilename, FileMode.Open, FileAccess.Read);
 					else stream = asm.GetManifestResourceStream(OV_INI_ASSEMBLY_PATH + @"." + avIniFilename);
 
@@ -217,7 +217,7 @@ namespace PDInfoManager
 		private Stream GetStream_ExternalFilePrefered(string filename)
 		{
 			string path = Global.ExternalResourcePath + @"\" + CONFIG_FILE_RELATIVE_PATH + @"\";
-			if (File.Exists(path + @"\" + filename))
+			if (System.IO.File.Exists(path + @"\" + filename))
 			{
 				return new FileStream(path + @"\" + filename, FileMode.Open, FileAccess.Read);
 			}

@@ -4,7 +4,8 @@
  * program, every message is put into a new folder below the outbox folder named by the
  * environment variable EVBEREN_MAPI_OUTBOX (default: "outbox" in the working directory):
  * message.txt with recipients, subject and body, and a copy of each attachment.
- * The structures follow the fields that Mapi.cs marshals.
+ * The structures follow the fields that Mapi.cs marshals. Attachment paths are Windows
+ * paths: backslashes are read as '/'.
  */
 #include <stdio.h>
 #include <stdint.h>
@@ -55,12 +56,18 @@ typedef struct
 	MapiFileDesc *files;
 } MapiMessage;
 
-static int copy_file(const char *from, const char *to)
+/* The callers pass Windows paths: '\\' becomes '/'. */
+static int copy_file(const char *windowsPath, const char *to)
 {
-	char buffer[65536];
+	char buffer[65536], from[4096];
 	size_t n;
-	FILE *in = fopen(from, "rb");
-	FILE *out;
+	FILE *in, *out;
+	char *c;
+	snprintf(from, sizeof from, "%s", windowsPath);
+	for (c = from; *c; c++)
+		if (*c == '\\')
+			*c = '/';
+	in = fopen(from, "rb");
 	if (!in)
 		return 0;
 	out = fopen(to, "wb");

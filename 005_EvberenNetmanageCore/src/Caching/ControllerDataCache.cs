@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using Evberen.XO.Utility.SystemInteraction.Serialization;
-
 namespace Evberen.Netmanage.Core.Caching
 {
     using Evberen.Netmanage.Core.Controller;

@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using Evberen.XO.Utility.Logger;
+using Evberen.Utility.Logger;
 using Evberen.Netmanage.Core.Controller;
 using Evberen.Netmanage.Core.ServerPlugin;
 

@@ -2,9 +2,9 @@
 
 using System;
 using System.Collections.Generic;
-using Evberen.XO.Utility.Settings;
+using Evberen.Utility.Settings;
 using System.IO;
-using Evberen.XO.Utility.Logger;
+using Evberen.Utility.Logger;
 
 #endregion
 namespace Evberen.Netmanage.Core.Compatibility

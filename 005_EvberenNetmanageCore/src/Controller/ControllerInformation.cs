@@ -7,7 +7,7 @@ namespace Evberen.Netmanage.Core.Controller
   {
     private readonly global::Evberen.Netmanage.Core.Controller.Controller controller;
     private Version firmwareVersion;
-    private global::Evberen.XO.Utility.Defines.Hardware.ControllerTargetTypes controllerType;
+    private global::Evberen.Utility.Defines.Hardware.ControllerTargetTypes controllerType;
     private bool isControllerTypeInitialized;
 
     public ControllerInformation(global::Evberen.Netmanage.Core.Controller.Controller controller)
@@ -32,7 +32,7 @@ namespace Evberen.Netmanage.Core.Controller
     }
 
     [CLSCompliant(false)]
-    public global::Evberen.XO.Utility.Defines.Hardware.ControllerTargetTypes ControllerType
+    public global::Evberen.Utility.Defines.Hardware.ControllerTargetTypes ControllerType
     {
       get
       {
@@ -88,9 +88,9 @@ namespace Evberen.Netmanage.Core.Controller
     {
       if (controller["ControllerType"] == null)
       {
-        controllerType = default(global::Evberen.XO.Utility.Defines.Hardware.ControllerTargetTypes);
+        controllerType = default(global::Evberen.Utility.Defines.Hardware.ControllerTargetTypes);
       }
-      controllerType = global::Evberen.XO.Utility.Defines.Hardware.ParseControllerType(controller["ControllerType"], true);
+      controllerType = global::Evberen.Utility.Defines.Hardware.ParseControllerType(controller["ControllerType"]);
     }
   }
 }

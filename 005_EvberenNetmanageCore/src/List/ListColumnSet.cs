@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Evberen.Netmanage.Core.Controller;
+using Evberen.Netmanage.Core.Converter;
 using Evberen.Netmanage.Core.Helper;
 using Evberen.Utility.Misc;
 using Evberen.Utility.Logger;

@@ -1,6 +1,6 @@
 using System;
 using Evberen.Netmanage.Core.Controller;
-using Evberen.XO.Utility.Defines;
+using Evberen.Utility.Defines;
 
 namespace Evberen.Netmanage.Core.Net
 {

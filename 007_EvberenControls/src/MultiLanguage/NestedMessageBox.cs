@@ -213,8 +213,6 @@ namespace Evberen.Controls.MultiLanguage
 			{
 				case MessageBoxIcon.Question:
 				case MessageBoxIcon.Error:
-				case MessageBoxIcon.Hand:
-				case MessageBoxIcon.Stop:
 					return new Icon(asm.GetManifestResourceStream("Evberen.Controls.Resources.epr_red.ico"),new Size(22,20));
 				default:
 				return new Icon(asm.GetManifestResourceStream("Evberen.Controls.Resources.epr_green.ico"),new Size(22,20));

@@ -210,8 +210,6 @@ namespace PDInfoGUIServices.Communication
 		// Choose the kind of COM
 		void StartCom()
 		{
-			// ExecuteCom.UpdateApplicationData has no case below, so it falls to default, success
-			// stays false and the "already active" message and failure page are shown.
 			bool success = false;
 			switch (ComToDo )
 			{
@@ -230,6 +228,9 @@ namespace PDInfoGUIServices.Communication
 					break;
 				case ExecuteCom.UpdateSCI:
 					success = Manager.Instance.UpdateSercosConfigInfoStart();
+					break;
+				case ExecuteCom.UpdateApplicationData:
+					success = Manager.Instance.UpdateApplicationDataStart();
 					break;
 				default:
 					break;
@@ -378,7 +379,7 @@ namespace PDInfoGUIServices.Communication
 					{
 						switch (error)
 						{
-							case( Manager.Errors.SomeDataNotRead):
+							case( Manager.Errors.FallbackIni):
 								showConflog = true;
 								fallbackOccured = true;
 								break;
@@ -498,7 +499,7 @@ namespace PDInfoGUIServices.Communication
 					// Appends the active firmware version on an indented new line, so the log
 					// shows which version had no ini file.
 					return MultiLanguageManager.Instance.GetResourceString(this, "commerr_NoIniFound") + "\n   " + Manager.Instance.GetActiveFWVersion();
-				case( Manager.Errors.SomeDataNotRead):
+				case( Manager.Errors.FallbackIni):
 				return MultiLanguageManager.Instance.GetResourceString(this, "commerr_FallbackIni") + "\n   " + Manager.Instance.GetActiveFWVersion() + "\n   " + Manager.Instance.FallbackIni;
 					    
 				case( Manager.Errors.PdaliNotConnected):

@@ -1,8 +1,9 @@
 using System;
+using Evberen.Netmanage.Core.Controller.Defines;
 using Evberen.Netmanage.Core.Controller.Defines.CoDeSysV3;
 using Evberen.Netmanage.Core.Converter;
 
-namespace Evberen.Netmanage.Core.Controller.Defines
+namespace Evberen.Netmanage.Core.Controller
 {
     public class ControllerDefinition
     {

@@ -238,7 +238,7 @@ namespace Evberen.IO
 		#region CreateDirectory
 		public override void CreateDirectory( string path )
 		{
-			new DirectoryInfo(path).Create();
+			new System.IO.DirectoryInfo(path).Create();
 		}
 		#endregion CreateDirectory
 		#region ConnectionType

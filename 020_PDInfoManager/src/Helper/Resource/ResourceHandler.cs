@@ -9,6 +9,8 @@ using System.Reflection;
 
 namespace PDInfoManager.Helper.Resource
 {
+	using File = System.IO.File;
+
 	public class ResourceHandler
 	{
 		public ResourceHandler()
@@ -46,7 +48,8 @@ namespace PDInfoManager.Helper.Resource
 		{
 			Hashtable files = new Hashtable(20);
 
-			if (directoryPathA != null)
+			// The external directory is optional; without it only the resources count.
+			if (directoryPathA != null && Directory.Exists(directoryPathA))
 			{
 				string[] fileNames = Directory.GetFiles(directoryPathA);
 				if (fileNames != null)

@@ -1,6 +1,7 @@
 #region USING_DIRECTIVES
 
 using System;
+using Evberen.Netmanage.Core.Converter;
 
 #endregion 
 

@@ -2,6 +2,7 @@
 
 using System;
 using Evberen.Netmanage.Core.Communication.Protocol;
+using Evberen.Netmanage.Core.Converter;
 
 #endregion
 

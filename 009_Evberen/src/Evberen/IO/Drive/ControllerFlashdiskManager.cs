@@ -1,8 +1,5 @@
 using System;
-using Evberen.Utility.Defines.Hardware;
-using Evberen.Utility.Text;
-using Evberen.Utility.Shell;
-using Evberen.Utility.Sys;
+using static Evberen.Utility.Defines.Hardware;
 
 namespace Evberen.IO.Drive
 {
@@ -139,7 +136,7 @@ namespace Evberen.IO.Drive
 				// The search walks the enum upward from MAx4 and stops at the first value
 				// GetFdiFilenamePrefix rejects, which returns 0. Types that share a prefix resolve
 				// to the first one reached.
-				Int32 currentPos = (Int32)ControllerTargetTypes.MAx4;
+				Int32 currentPos = (Int32)ControllerTargetTypes.MAX4;
 
 				while(true)
 				{
@@ -160,7 +157,7 @@ namespace Evberen.IO.Drive
 			// throws.
 			switch(targetType)
 			{
-				case ControllerTargetTypes.MAx4:
+				case ControllerTargetTypes.MAX4:
 					return "BOOTROM SYS";
 				case ControllerTargetTypes.C200:
 					return "BOOTC2  SYS";
@@ -181,7 +178,7 @@ namespace Evberen.IO.Drive
 			// pattern.
 			switch(targetType)
 			{
-				case ControllerTargetTypes.MAx4:
+				case ControllerTargetTypes.MAX4:
 					return "MAx4";
 				case ControllerTargetTypes.C200:
 					return "C200";
@@ -231,7 +228,7 @@ namespace Evberen.IO.Drive
 
 			// For MAx4, a partition larger than 62560 sectors is limited to 62560 in the 16-bit
 			// count, and the 32-bit count is cleared.
-			if (flashDiskFormatSet.ControllerTargetType == ControllerTargetTypes.MAx4 && partition.CountSectors > 62560)
+			if (flashDiskFormatSet.ControllerTargetType == ControllerTargetTypes.MAX4 && partition.CountSectors > 62560)
 			{
 				bootSectorVxWin.NumberLogicalSectors	= MaxCountMax4Sectors;
 				bootSectorVxWin.Buffer[32]			  = 0;

@@ -4,7 +4,7 @@ using System;
 using System.IO;
 using System.Text;
 
-using Evberen.Utility.Defines.Hardware;
+using static Evberen.Utility.Defines.Hardware;
 
 #endregion
 

@@ -2,7 +2,7 @@
 
 using System;
 
-using Evberen.Utility.Defines.Hardware;
+using static Evberen.Utility.Defines.Hardware;
 
 #endregion
 

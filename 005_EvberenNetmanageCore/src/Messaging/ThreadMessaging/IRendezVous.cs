@@ -1,0 +1,10 @@
+namespace Evberen.Netmanage.Core.Messaging.ThreadMessaging
+{
+	/// <summary>
+	/// Two parties wait for each other.
+	/// </summary>
+	public interface IRendezVous
+	{
+		void RendezVous();
+	}
+}

@@ -1,0 +1,4 @@
+namespace Evberen.Controls.Elements.TreeListView
+{
+	public delegate void TreeListViewLabelEditEventHandler(object sender, TreeListViewLabelEditEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Evberen.Controls.Forms.Design
+{
+	/// <summary>
+	/// sender is the control whose caption is published.
+	/// </summary>
+	public delegate void ToolTipPublishHandler(object sender, ToolTipPublishEventArgs e);
+}

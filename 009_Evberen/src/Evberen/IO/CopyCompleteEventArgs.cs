@@ -1,0 +1,11 @@
+using System;
+
+namespace Evberen.IO
+{
+	/// <summary>
+	/// Event data of the CopyCompleteEventHandler.
+	/// </summary>
+	public class CopyCompleteEventArgs : EventArgs
+	{
+	}
+}
