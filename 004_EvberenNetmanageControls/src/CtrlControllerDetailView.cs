@@ -473,7 +473,7 @@ namespace Evberen.Netmanage.Controls
 						item.Text = listColumn.Title;
 
 						GlacialComponents.Controls.GLSubItem subItem = new GlacialComponents.Controls.GLSubItem();
-						if (listColumn.ColumnType == Evberen.Netmanage.Core.List.ListColumn.Type.CORE)
+						if (listColumn.ColumnType == Evberen.Netmanage.Core.List.ListColumn.Type.ControllerValue)
 						{
 							// FieldIndex 2 also sets the row icon from the controller; FieldIndex
 							// 11 is routed to CreateControllerTypeItem, which adds its own rows,
@@ -491,7 +491,7 @@ namespace Evberen.Netmanage.Controls
 								continue;
 							}
 						}
-						else if (listColumn.ColumnType == Evberen.Netmanage.Core.List.ListColumn.Type.USER )
+						else if (listColumn.ColumnType == Evberen.Netmanage.Core.List.ListColumn.Type.UserDefined )
 						{
 							// The user fields of a controller are looked up by its Id; with no
 							// entry the value cell stays empty.

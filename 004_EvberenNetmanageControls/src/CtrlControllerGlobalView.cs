@@ -10,7 +10,6 @@ namespace Evberen.Netmanage.Controls {
   using GlacialComponents.Controls;
 
   using Evberen.Utility.Logger;
-  using Evberen.Controls.Events;
   using Evberen.Controls.CommandBar;
   using Evberen.Netmanage.Core;
   using Evberen.Netmanage.Core.Controller;
@@ -912,10 +911,10 @@ namespace Evberen.Netmanage.Controls {
       foreach(ListColumn column in this.listColumnSet.ListColumns) {
         GLSubItem subItem = new GLSubItem();
 
-        if(column.ColumnType == ListColumn.Type.DefaultField) {
+        if(column.ColumnType == ListColumn.Type.ControllerValue) {
           value = controller.GetFormattedValue(column.FieldIndex);
           subItem.Text = value;
-        } else if(column.ColumnType == ListColumn.Type.UserField) {
+        } else if(column.ColumnType == ListColumn.Type.UserDefined) {
           UserController userController = UserControllerCollection.Instance[(string)item.Tag];
           if(userController != null) {
             string userFieldValue = userController.GetUserFieldValue(column.Name);
@@ -1167,7 +1166,7 @@ namespace Evberen.Netmanage.Controls {
         GLListRegion HotRegion;
         ListStates States;
         list.InterpretCoords(p.X, p.Y, out HotRegion, out ix, out iy, out nItem, out nColumn, out States);
-        return this.listColumnSet[nColumn].ColumnType == ListColumn.Type.UserField;
+        return this.listColumnSet[nColumn].ColumnType == ListColumn.Type.UserDefined;
       } catch(Exception) {}
       return false;
     }
@@ -1182,7 +1181,7 @@ namespace Evberen.Netmanage.Controls {
         GLListRegion HotRegion;
         ListStates States;
         list.InterpretCoords(p.X, p.Y, out HotRegion, out ix, out iy, out nItem, out nColumn, out States);
-        return this.listColumnSet[nColumn].ColumnType == ListColumn.Type.UserField;
+        return this.listColumnSet[nColumn].ColumnType == ListColumn.Type.UserDefined;
       } catch(Exception) {}
       return false;
     }
@@ -1571,7 +1570,7 @@ namespace Evberen.Netmanage.Controls {
         int nColumn = ListHelper.GetGLSubItemIndex(e.Item, e.SubItem);
         // Only user-field columns are written back. A controller with no user entry yet gets a new
         // one in RoyalBlue before the value is stored.
-        if(listColumnSet[nColumn].ColumnType == ListColumn.Type.UserField) {
+        if(listColumnSet[nColumn].ColumnType == ListColumn.Type.UserDefined) {
           string value = e.SubItem.Text;
           string id = (string)e.Item.Tag;
           UserController userController = UserControllerCollection.Instance[id];
@@ -1694,7 +1693,7 @@ namespace Evberen.Netmanage.Controls {
         // order and shows header image 0 for it, and image 1 for the other order.
         SortDirections direction = list.Columns[columnIndex].LastSortState;
         if(direction == SortDirections.None) {
-          direction = SortDirections.Ascending;
+          direction = SortDirections.SortAscending;
         } else {
           direction = SortDirections.None;
         }

@@ -11,7 +11,6 @@ using System.Xml;
 using Evberen.Com;
 using Evberen.Controls.CooperateDesign;
 using Evberen.Controls.Elements;
-using Evberen.Controls.Events;
 using Evberen.Controls.Forms;
 using Evberen.Controls.PLCConnect;
 using Evberen.Controls.Printing;
@@ -21,13 +20,13 @@ using Evberen.Utility.Help;
 using Evberen.Utility.Logger;
 using Evberen.Utility.MultiLanguage;
 using Evberen.Utility.Printing;
-using Evberen.Utility.UpdateData;
 using PD_Info.Commandline;
 using PD_Info.Ctrl;
 using PDInfoGUIServices.Communication;
 using PDInfoManager;
 using PDInfoPlugInBase;
 using Settings=Evberen.Utility.Settings;
+using File=System.IO.File;
 
 namespace PD_Info
 {
@@ -568,7 +567,7 @@ namespace PD_Info
 				if (CommandLine.Instance.HasCommand("connect"))
 				{
 					string pagepath = EventManager.Instance.GetUrl(ctrlHome1);
-					GUIComManager.Instance.DoCommunication(ExecuteCom.INIT, pagepath + "[dataupdated,success]", pagepath + "[dataupdated]");
+					GUIComManager.Instance.DoCommunication(ExecuteCom.CommandLineUpdateData, pagepath + "[dataupdated,success]", pagepath + "[dataupdated]");
 				}
 				else if (CommandLine.Instance.HasCommand("open"))
 					EventManager.Instance.ParamPage(EventManager.Instance.GetUrl(ctrlHome1) + "[commandLineOpen]");
@@ -1029,7 +1028,7 @@ namespace PD_Info
 		private void btnRefreshData_Click(object sender, EventArgs e)
 		{
 			string url = EventManager.Instance.GetTopUrl();
-			GUIComManager.Instance.DoCommunication(ExecuteCom.REFRESH, url, url);
+			GUIComManager.Instance.DoCommunication(ExecuteCom.RefreshData, url, url);
 			ctrlHome1.AreCurrentDataSaved = false;
 			ctrlHome1.LastRefresh();
 		}

@@ -11,7 +11,8 @@ namespace Evberen.Tests.Utility
 		public void MailWithAttachmentReachesTheOutbox()
 		{
 			string outbox = Path.Combine(Path.GetTempPath(), "EvberenOutbox" + Guid.NewGuid().ToString("N"));
-			string attachment = Path.Combine(Path.GetTempPath(), "EvberenReport" + Guid.NewGuid().ToString("N") + ".pdi");
+			// A Windows path, as the program passes it
+			string attachment = Path.Combine(Path.GetTempPath(), "EvberenReport" + Guid.NewGuid().ToString("N") + ".pdi").Replace('/', '\\');
 			File.WriteAllText(attachment, "report");
 			Environment.SetEnvironmentVariable("EVBEREN_MAPI_OUTBOX", outbox);
 			try

@@ -9,8 +9,6 @@ using Evberen.Controls;
 using Evberen.Com;
 using Evberen.Utility;
 using Evberen.Utility.MultiLanguage;
-using Evberen.Utility.Design.Designable;
-using Evberen.Utility.Render;
 using Evberen.Utility.Events;
 using Evberen.Utility.Help;
 using Evberen.Utility.Printing;
@@ -157,8 +155,8 @@ namespace PD_Info.Ctrl
             this.plcConnectControl1.AutoArrangeCommunicationPanels = false;
             this.plcConnectControl1.BackColor = System.Drawing.Color.White;
             this.plcConnectControl1.CommunicationParameter = null;
-            this.plcConnectControl1.CommunicationType = Evberen.Controls.PLCConnect.CommunicationType.TcpIpTargetSystem;
-            this.plcConnectControl1.ComPort = Evberen.Com.ComPort.Com1;
+            this.plcConnectControl1.CommunicationType = Evberen.Controls.PLCConnect.CommunicationType.TcpIp;
+            this.plcConnectControl1.ComPort = Evberen.Com.ComPort.ComPort1;
             this.plcConnectControl1.IPAddress = "203.0.113.101";
             this.plcConnectControl1.Location = new System.Drawing.Point(0, 0);
             this.plcConnectControl1.Name = "plcConnectControl1";
@@ -318,7 +316,7 @@ namespace PD_Info.Ctrl
                                 Command ip = con.GetSubCommand("ip");
                                 string tcpip = (string)ip.Parameters["ip"];
                                 
-                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "type", TCPIPTYPE);
+                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "CommunicationType", TCPIPTYPE);
                                 SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "tcpiptarget", tcpip);
                             }
                             else if (con.HasSubCommand("com"))
@@ -326,22 +324,23 @@ namespace PD_Info.Ctrl
                                 Command com = con.GetSubCommand("com");
                                 string comno = (string)com.Parameters["com"];
                                 
-                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "type", RS232TYPE);
+                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "CommunicationType", "com");
                                 // Any COM value other than exactly "2" is stored as port 1,
                                 // including an empty or unexpected string.
-                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "rs232target", comno.CompareTo("2") == 0 ? 2 : 1);
+                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "comtarget", comno.CompareTo("2") == 0 ? "Com 2" : "Com 1");
                             }
                             else if (con.HasSubCommand(MODEMTYPE))
                             {
-                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "type", MODEMTYPE);
+                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "CommunicationType", MODEMTYPE);
                             }
                             else if (con.HasSubCommand("gateway"))
                             {
                                 Command gate = con.GetSubCommand("gateway");
-                                string gatemanstream = (string)gate.Parameters["paramstream"];
+                                string gatemanstream = (string)gate.Parameters["base64"];
                                 
-                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "type", GATEWAYPARTYPE);
+                                SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "CommunicationType", GATEWAYPARTYPE);
                                 SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "gatewaytarget", gatemanstream);
+                                PDInfoManager.Manager.Instance.SetComParFromBase64(gatemanstream);
                             }
 
                             // LoadLastSettings must run after the settings writes above; the
@@ -423,30 +422,30 @@ namespace PD_Info.Ctrl
 
                switch (comType)
                 {
-                    case EvberenControls.PLCConnect.CommunicationType.DialUpGatewayTargetSystem:
-                        s += "Modem " + "203.0.113.100";
+                    case EvberenControls.PLCConnect.CommunicationType.Modem:
+                        s += "Modem " + Manager.MODEM_IP;
                         DisplayConnecting(true);
-                        Manager.Instance.ConnectStart("203.0.113.100");
+                        Manager.Instance.ConnectStart(Manager.MODEM_IP);
                         // For a modem no target is recorded, so RefreshData and PreparePrint only
                         // see the type.
                         SetConDataInXML(MODEMTYPE, "");
                         break;
 
-                    case EvberenControls.PLCConnect.CommunicationType.ComTargetSystem:
+                    case EvberenControls.PLCConnect.CommunicationType.Com:
                         s += "RS232 Com" + plcConnectControl1.ComPort.ToString();
                         DisplayConnecting(true);
                         Manager.Instance.ConnectStart(plcConnectControl1.ComPort);
                         SetConDataInXML(RS232TYPE, plcConnectControl1.ComPort.ToString());
                         break;
 
-                    case EvberenControls.PLCConnect.CommunicationType.TcpIpTargetSystem:
+                    case EvberenControls.PLCConnect.CommunicationType.TcpIp:
                         s += "TCP/IP " + plcConnectControl1.IPAddress;
                         DisplayConnecting(true);
                         Manager.Instance.ConnectStart(plcConnectControl1.IPAddress);
                         SetConDataInXML(TCPIPTYPE, plcConnectControl1.IPAddress);
                         break;
 
-                    case EvberenControls.PLCConnect.CommunicationType.GatewaySystem:
+                    case EvberenControls.PLCConnect.CommunicationType.Gateway:
                         s += "GatewayDialog " + Manager.Instance.GetComParInstanceName();
                         DisplayConnecting(true);
                         Manager.Instance.ConnectStart();
@@ -501,25 +500,25 @@ namespace PD_Info.Ctrl
 				{
 					// Recurring and unknown errors get a message chosen by the connection type;
 					// for any other type msgID stays empty.
-					case ConnectErrors.RecurrentError:				
-					case ConnectErrors.Unknown:
+					case ConnectErrors.cantOpenChannel:				
+					case ConnectErrors.noDetails:
 						switch (comType)
 						{
-							case EvberenControls.PLCConnect.CommunicationType.TcpIpTargetSystem:
+							case EvberenControls.PLCConnect.CommunicationType.TcpIp:
 								msgID = MultiLanguageManager.Instance.GetResourceString(this,"ConnectErr_TcpIP");
 								break;
-							case EvberenControls.PLCConnect.CommunicationType.ComTargetSystem:
+							case EvberenControls.PLCConnect.CommunicationType.Com:
 								msgID = MultiLanguageManager.Instance.GetResourceString(this,"ConnectErr_RS232");
 								break;
-							case EvberenControls.PLCConnect.CommunicationType.DialUpGatewayTargetSystem:
+							case EvberenControls.PLCConnect.CommunicationType.Modem:
 								msgID = MultiLanguageManager.Instance.GetResourceString(this,"ConnectErr_Modem");
 								break;
-							case EvberenControls.PLCConnect.CommunicationType.GatewaySystem:
+							case EvberenControls.PLCConnect.CommunicationType.Gateway:
 								msgID = MultiLanguageManager.Instance.GetResourceString(this,"ConnectErr_GatewayPar");
 								break;
 						}
 						break;
-					case ConnectErrors.Cannot3SGateway:		
+					case ConnectErrors.cantReach3SGateway:		
 						msgID = MultiLanguageManager.Instance.GetResourceString(this,"ConnectErr_cantReach3SGateway");
 						break;
 					default:
@@ -574,20 +573,20 @@ namespace PD_Info.Ctrl
                         // Enum.Parse is case-insensitive here, matching the ComPort.ToString()
                         // value written by Connect.
                         plcConnectControl1.ComPort = (ComPort)Enum.Parse(typeof(ComPort),target,true);
-                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.ComTargetSystem;
+                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.Com;
                         break;
                     case ("modem"):
-                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.DialUpGatewayTargetSystem;
+                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.Modem;
                         break;
                     case ("tcpip"):
                         plcConnectControl1.IPAddress = target;
-                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.TcpIpTargetSystem;
+                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.TcpIp;
                         break;
                     case ("gatewayparameter"):
                         // The gateway parameter comes from an optional gatewaydata child; when it
                         // is absent an empty string is used.
                         plcConnectControl1.CommunicationParameter = gatewaydata != null ? gatewaydata.InnerText : "";
-                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.GatewaySystem;
+                        plcConnectControl1.CommunicationType = EvberenControls.PLCConnect.CommunicationType.Gateway;
                         break;
                 }
             }

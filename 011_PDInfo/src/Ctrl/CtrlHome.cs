@@ -16,7 +16,6 @@ namespace PD_Info.Ctrl
 	using PD_Info.Commandline;
 	using PDInfoGUIServices.OpenSave;
 	using PDInfoManager;
-	using PDInfoManager.XmlData;
 	using PDInfoGUIServices.Communication;
 
 	#region Class CtrlHome
@@ -51,6 +50,18 @@ namespace PD_Info.Ctrl
 		#endregion
 
 		#region Methods
+		public CtrlHome()
+		{
+			InitializeComponent();
+			pagename = "home";
+			sendMail = new SendMail();
+			lastfilename = "";
+			// Nothing is loaded yet, so there is nothing to save on close.
+			AreCurrentDataSaved = true;
+			DefaultToolTipText();
+			InitPositions();
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing && components != null )
@@ -528,7 +539,7 @@ namespace PD_Info.Ctrl
 			// step. The first carries dataupdated and success, the second only dataupdated.
 			// ParamPageEvent marks a refresh and enables the buttons only when both keys are
 			// present.
-			GUIComManager.Instance.DoCommunication(ExecuteCom.SendAndExecute, this.pagename + "[dataupdated,success]", this.pagename + "[dataupdated]");
+			GUIComManager.Instance.DoCommunication(ExecuteCom.UpdateData, this.pagename + "[dataupdated,success]", this.pagename + "[dataupdated]");
 			// Fresh controller data has no machine details yet and no file name, so the next save
 			// or send asks for user info again and proposes the default name.
 			this.userInfoWasDisplayed = false;

@@ -398,18 +398,17 @@ namespace PD_Info.Ctrl
                                         pe.rank = 0;
                                         bool foundPosition=false;
                                         int n = plugInList.Count;
-                                        // The first entry with a higher rank sets the place. When
-                                        // that is j greater than 0, the new entry goes at j-1, one
-                                        // place before it. Example: with ranks [-5, 3], the new
-                                        // entry goes to index 0.
+                                        // The first entry with a higher rank sets the place: the new
+                                        // entry goes at its index j, just before it. Example: with
+                                        // ranks [-5, 3], the new entry goes to index 1.
                                         for (int j=0; j < n && !foundPosition; j++)
                                         {
                                             if (pe.rank < ((PlugInEntryDescription)plugInList[j]).rank)
                                             {
                                                 // List and tabs get the same index, so tab index and
                                                 // plugInList index keep matching.
-                                                plugInList.Insert(j > 0 ? j - 1 : 0, pe);
-                                                tabbedAdv1.TabPages.Insert(j > 0 ? j - 1 : 0, tabItem);
+                                                plugInList.Insert(j, pe);
+                                                tabbedAdv1.TabPages.Insert(j, tabItem);
 											    foundPosition=true;
                                             }
                                         }

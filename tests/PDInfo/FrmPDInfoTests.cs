@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Evberen.Utility.Events;
+using PD_Info;
+using PD_Info.Commandline;
+using Xunit;
+
+namespace Evberen.Tests.PDInfo
+{
+	/// <summary>
+	/// The main form, in an application domain of its own, so that its subscriptions to the
+	/// Manager singleton end with it. Main runs there first (with -help), which makes PD-Info.exe
+	/// the entry assembly and sets up the string tables as in the program.
+	/// </summary>
+	public class FrmPDInfoTests
+	{
+		static void InProgramDomain(CrossAppDomainDelegate test, params string[] data)
+		{
+			string bin = Path.GetDirectoryName(typeof(FrmPDInfo).Assembly.Location);
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = bin;
+			setup.ConfigurationFile = Path.Combine(bin, "PD-Info.exe.config");
+			AppDomain domain = AppDomain.CreateDomain("PD-Info", null, setup);
+			try
+			{
+				domain.ExecuteAssembly(Path.Combine(bin, "PD-Info.exe"), new string[] { "-help" });
+				for (int i = 0; i < data.Length; i += 2)
+					domain.SetData(data[i], data[i + 1]);
+				domain.DoCallBack(test);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+
+		[Fact]
+		public void MainFormOpensOnTheHomePage()
+		{
+			InProgramDomain(ShowHomePage);
+		}
+
+		static void ShowHomePage()
+		{
+			using (FrmPDInfo form = new FrmPDInfo("PacDrive Diagnostics"))
+			{
+				form.Show();
+				Application.DoEvents();
+				IEventPage top = EventManager.Instance.GetTopControl();
+				Assert.Equal("home", top.Pagename);
+				Assert.True(((Control) top).Visible);
+			}
+		}
+
+		[Fact]
+		public void FileOpenedFromTheCommandLineIsSentByMail()
+		{
+			string outbox = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("EVBEREN_MAPI_OUTBOX", outbox);
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdi");
+			InProgramDomain(SaveFile, "file", file);
+
+			InProgramDomain(OpenAndSend, "file", file);
+
+			Assert.Single(Directory.GetFiles(outbox, "*.pdi", SearchOption.AllDirectories));
+		}
+
+		static void SaveFile()
+		{
+			PDInfoManager.Manager.Instance.Data.AddConnectionLogEntry("saved by the test", false);
+			PDInfoManager.Manager.Instance.SaveData((string) AppDomain.CurrentDomain.GetData("file"));
+		}
+
+		static void OpenAndSend()
+		{
+			Command open = new Command("open");
+			open.Parameters.Add("file", AppDomain.CurrentDomain.GetData("file"));
+			CommandLine.Instance.baseCommand.SubCommands.Add(open);
+			using (FrmPDInfo form = new FrmPDInfo("PacDrive Diagnostics"))
+			{
+				form.Show();
+				Application.DoEvents();
+				object home = EventManager.Instance.GetTopControl();
+				Button send = (Button) home.GetType().GetField("frameButtonEMail", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home);
+				Assert.True(send.Enabled);
+				send.PerformClick();
+			}
+		}
+	}
+}
