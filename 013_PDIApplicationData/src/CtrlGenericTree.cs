@@ -14,6 +14,7 @@ using Evberen.Controls.Elements;
 using Evberen.Controls.Elements.Menu;
 using Evberen.Controls.Elements.TreeListView;
 using PDInfoManager;
+using PDInfoManager.Misc;
 
 namespace PDI_ApplicationData
 {
@@ -274,7 +275,7 @@ namespace PDI_ApplicationData
 					treeList.Items.Clear();
 
 				// select the nodes of the data section
-				XmlNodeList xnlDataSections = GenericViewData.Instance.content.DocumentElement.SelectSingleNode(String.Format(@"datasections/datasection[@name='{0}']", dataSectionName)).SelectNodes("node");
+				XmlNodeList xnlDataSections = GenericViewData.Instance.Content.DocumentElement.SelectSingleNode(String.Format(@"datasections/datasection[@name='{0}']", dataSectionName)).SelectNodes("node");
 				foreach (XmlNode xNode in xnlDataSections)
 				{
 					TreeListViewItem itemTop = this.GetObjectItem(xNode);

@@ -385,7 +385,7 @@ namespace PDI_ApplicationData
 			// The data section is chosen by its name attribute, "default" unless the description
 			// says otherwise. If no section matches, dataNode is null and the list is left with
 			// its columns and no rows.
-			dataNode = GenericViewData.Instance.content.DocumentElement.SelectSingleNode("datasections/datasection[@name='"+dataSectionName+"']");
+			dataNode = GenericViewData.Instance.Content.DocumentElement.SelectSingleNode("datasections/datasection[@name='"+dataSectionName+"']");
 			RefreshList(dataNode);
 		}
 

@@ -6,6 +6,8 @@ using System.Xml;
 using Evberen.Utility.Logger;
 using Evberen.Utility.MultiLanguage;
 using PDInfoPlugInBase;
+using PDInfoManager.Misc;
+using PDI_General;
 
 namespace PDI_ApplicationData
 {

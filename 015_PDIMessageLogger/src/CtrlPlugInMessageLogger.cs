@@ -798,7 +798,7 @@ namespace PDI_MessageLogger
 
 		private void UpdateMessageLoggerStart()
 		{
-            GUIComManager.Instance.DoCommunication(ExecuteCom.GetDependencies,
+            GUIComManager.Instance.DoCommunication(ExecuteCom.UpdateMessagelogger,
                 "plugin/" + pagename, "plugin/" + pagename);
 		}
 

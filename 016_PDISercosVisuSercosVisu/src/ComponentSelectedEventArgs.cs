@@ -10,7 +10,7 @@ namespace PDI_SercosVisu.SercosVisu
 
 	public delegate void ComponentSelectedEventHandler(object sender, ComponentSelectedEventArgs e);
 
-	public class ComponentSelectedEventArgs : EventArgs
+	public partial class ComponentSelectedEventArgs : EventArgs
 	{
 
 		public string deviceLabel;	// Property
@@ -18,13 +18,6 @@ namespace PDI_SercosVisu.SercosVisu
 		public string elementType; // Property
 		public ushort address;		// Property
 		public string name;		// Property
-
-		/// <summary>
-		/// Leaves every field at its default: null strings, side '\0' and address 0.
-		/// </summary>
-		public ComponentSelectedEventArgs() : base() 
-		{
-		}
 
 		/// <summary>
 		/// Values are stored as given without checks, so null strings or any address reach handlers

@@ -17,7 +17,8 @@ namespace PDI_SercosVisu.SercosVisu
 		private const int ONE_SCROLL_STEP = 1;		
 
 		private const string deviceDescriptionsFileName = @"ExternalResource\PDI_SercosVisu\ComponentDescriptions.xml";
-		private const string iconpath = @"ExternalResource\PDI_SercosVisu\icons";
+		// Built with the platform's separator: the icons are opened by GDI+, which MONO_IOMAP does not reach.
+		private static readonly string iconpath = Path.Combine("ExternalResource", "PDI_SercosVisu", "icons");
 
 		private System.Windows.Forms.Panel panDrawFrame;
 		private SercosPanel panDrawContent;
@@ -625,7 +626,7 @@ namespace PDI_SercosVisu.SercosVisu
 			}
 		}
 	}
-	public class ComponentSelectedEventArgs : EventArgs
+	public partial class ComponentSelectedEventArgs : EventArgs
 	{		
 		private SercosVisuComponent comp;
 

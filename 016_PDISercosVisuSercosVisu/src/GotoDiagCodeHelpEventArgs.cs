@@ -7,22 +7,4 @@ namespace PDI_SercosVisu.SercosVisu
 	// is invoked
 
 	public delegate void GotoDiagCodeHelpEventHandler(object sender, GotoDiagCodeHelpEventArgs e);
-
-	public class GotoDiagCodeHelpEventArgs : EventArgs
-	{
-		/// <summary>
-		/// Nullable so a missing diagnosis code can be passed; the parameterless constructor leaves
-		/// it null.
-		/// </summary>
-		public int? diagCode;	// Property
-
-		public GotoDiagCodeHelpEventArgs() : base() 
-		{
-		}
-
-		public GotoDiagCodeHelpEventArgs(int? dc) : base()
-		{
-			diagCode = dc;	// Property
-		}
-	}
 }

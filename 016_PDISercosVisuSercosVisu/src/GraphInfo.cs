@@ -64,6 +64,23 @@ namespace PDI_SercosVisu.SercosVisu
 		public event ResizePaneEventHandler ResizePane;
 		#endregion //properties
 
+        #region Constructor
+        /// <summary>
+        /// An empty graph drawn on the given panel; SetFacilityConfiguration fills it.
+        /// </summary>
+        public GraphInfo(SercosPanel panel, ComponentDescriptionList componentDescriptionList)
+        {
+            this.componentDescriptionList = componentDescriptionList;
+            components = new ArrayList();
+            connections = new ArrayList();
+            PaneSize = panel.Size;
+            distanceToBorder = 20;
+            layouter = new Layouter();
+            layouter.SetGraphInfo(this);
+            facilityInformation = new SercosLabelField(panel, new Point(distanceToBorder, distanceToBorder));
+        }
+        #endregion
+
         #region Public Properties
         public bool OnlyDevicesSelectable
         {
@@ -1163,6 +1180,45 @@ namespace PDI_SercosVisu.SercosVisu
         #endregion
 
         #region Public Methods
+        /// <summary>
+        /// Places the devices row by row, connects and routes them, marks the errors that the RTB
+        /// parameters of objpar report and writes the facility label to the right of the devices.
+        /// </summary>
+        public void SetFacilityConfiguration(ArrayList devices, XmlNode objparNode)
+        {
+            this.objparNode = objparNode;
+            components.Clear();
+            connections.Clear();
+            labelChecked = false;
+            layouter.ResetLayouter();
+
+            int right = 0;
+            foreach (Device device in devices)
+            {
+                AddComponent(layouter.PlaceOneDevice(device));
+                right = Math.Max(right, device.ComponentRectangle.Right);
+            }
+            // createConnections needs at least one device.
+            if (devices.Count > 0)
+            {
+                foreach (Connection connection in layouter.LayoutAllConnections(layouter.createConnections(devices)))
+                {
+                    AddComponent(connection);
+                }
+            }
+            MarkErrorsInComponents();
+            MarkConnections();
+
+            ComponentDescription label = ComponentDescriptionList.getComponentDescription("Label", 0);
+            facilityInformation.Coordinates = new Point(right + distanceToBorder, distanceToBorder);
+            facilityInformation.SetApplictionStartupPath(applictionStartupPath);
+            if (label.ComponentCategory == "Label" && label.Iconfile != null)
+            {
+                facilityInformation.IconFilename = label.Iconfile;
+            }
+            facilityInformation.Content = CreateLabelText(label.LabelTexts == null ? null : label.LabelTexts.InnerText);
+        }
+
         public void SetApplictionStartupPath(string appStart)
         {
             this.applictionStartupPath = appStart;

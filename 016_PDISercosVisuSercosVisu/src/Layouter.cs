@@ -85,6 +85,26 @@ namespace PDI_SercosVisu.SercosVisu
 		private int connectionsLeftDirection = 0;
 		private int connectionsRightDirection = 0;
 
+		/// <summary>
+		/// The controller of a CXXX system takes the top left corner; the rows of the hierarchy
+		/// levels start one row below it.
+		/// </summary>
+		public Layouter()
+		{
+			hierarchyLevels = new int[32];
+			rightSiteOfHierarchyLevel = new int[32];
+			leftSiteOfHierarchyLevel = new int[32];
+			verticalDistance = 120;
+			horizontalSpace = 40;
+			leftBorderCXXXTop = 20;
+			hierarchyLevelZeroVerticalStartCXXXTop = 20;
+			leftBorder = 20;
+			hierarchyLevelZeroVerticalStart = 20 + verticalDistance;
+			distanceToFollowingDeviceHorizontally = 20;
+			distanceToFollowingDeviceVertically = 20;
+			distanceBetweenTwoLines = 5;
+		}
+
 		private bool setCXXXTop = false;
 		public bool SetCXXXTop
 		{

@@ -14,17 +14,10 @@ namespace PDI_SercosVisu.SercosVisu
 	
 	public delegate void PaintComponentsEventHandler(object sender, PaintComponentsEventArgs e);
 
-	public class PaintComponentsEventArgs : EventArgs
+	public partial class PaintComponentsEventArgs : EventArgs
 	{
 
 		public Graphics g;		// Property
-
-		/// <summary>
-		/// Leaves g null, so a handler drawing through it would throw NullReferenceException.
-		/// </summary>
-		public PaintComponentsEventArgs() : base() 
-		{
-		}
 
 		/// <summary>
 		/// Keeps the caller's Graphics object itself; nothing here copies or disposes it.

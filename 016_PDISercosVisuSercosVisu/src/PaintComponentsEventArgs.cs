@@ -6,7 +6,7 @@ namespace PDI_SercosVisu.SercosVisu
 	/// <summary>
 	/// Event data carrying the rectangle of a component that is to be painted.
 	/// </summary>
-	public class PaintComponentsEventArgs : EventArgs
+	public partial class PaintComponentsEventArgs : EventArgs
 	{
 		private Rectangle rect;
 

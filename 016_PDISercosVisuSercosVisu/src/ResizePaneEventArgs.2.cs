@@ -7,17 +7,13 @@ namespace PDI_SercosVisu.SercosVisu
 
 	public delegate void ResizePaneEventHandler(object sender, ResizePaneEventArgs e);
 
-	public class ResizePaneEventArgs : EventArgs
+	public partial class ResizePaneEventArgs : EventArgs
 	{
 
 		/// <summary>
 		/// Stored as given with no check, so zero or negative sizes reach handlers unchanged.
 		/// </summary>
 		public int width, height;	// Property
-
-		public ResizePaneEventArgs() : base() 
-		{
-		}
 
 		public ResizePaneEventArgs(int w, int h) : base()
 		{

@@ -6,7 +6,7 @@ namespace PDI_SercosVisu.SercosVisu
 	/// Event data giving the extra width and height the pane needs; both default to zero, meaning
 	/// no growth.
 	/// </summary>
-	public class ResizePaneEventArgs : EventArgs
+	public partial class ResizePaneEventArgs : EventArgs
 	{
 		private int additionalHeight = 0;
 		public int AdditionalHeight

@@ -283,6 +283,7 @@ namespace PD_Info.Ctrl
                     // If anything above throws, the entry stays in plugInList with no tab of its
                     // own, and later tab indexes no longer line up with the list.
                     TabbedItem tabItem = new TabbedItem(pe.tabname, pe.menudetailcontrol);
+                    tabItem.Tag = pe.plugincontrol;
                     tabbedAdv1.TabPages.Add(tabItem);
                 }
 
@@ -393,6 +394,7 @@ namespace PD_Info.Ctrl
                                         EventManager.Instance.RegisterPage(pe.plugincontrol, (IEventPage)this);
 
                                         TabbedItem tabItem = new TabbedItem(pe.tabname, pe.menudetailcontrol);
+                                        tabItem.Tag = pe.plugincontrol;
 
                                         // Sort the Dynamic plugin positions by using the rank
                                         pe.rank = 0;

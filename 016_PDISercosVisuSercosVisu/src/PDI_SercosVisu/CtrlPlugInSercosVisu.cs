@@ -18,7 +18,7 @@ using Evberen.Utility.Help;
 using Evberen.Utility.Printing;
 
 using Evberen.Utility.Logger;
-using PDI_General;
+using PDI_ApplicationData;
 
 namespace PDI_SercosVisu
 {

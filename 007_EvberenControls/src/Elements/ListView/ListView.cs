@@ -251,9 +251,14 @@ namespace Evberen.Controls.Elements.ListView
 				{
 					if (autosizeLastColumn && View == View.Details && Columns.Count > 0)
 					{
-						// Width -2 sizes the last column to fill the remaining width. It is
-						// reapplied on every paint so it follows resizing.
-						Columns[Columns.Count-1].Width = -2;
+						// The last column is widened to fill the remaining width. It is set on a
+						// paint only when that width changes, so it follows resizing without
+						// causing another paint.
+						int fill = ClientSize.Width;
+						for (int i = 0; i < Columns.Count - 1; i++)
+							fill -= Columns[i].Width;
+						if (fill > 0 && Columns[Columns.Count-1].Width != fill)
+							Columns[Columns.Count-1].Width = fill;
 					}
                     if (this.View == View.Details)
                     {

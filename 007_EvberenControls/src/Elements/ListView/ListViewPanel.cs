@@ -198,7 +198,7 @@ namespace Evberen.Controls.Elements.ListView
             // prevent from exceptions
             if (topItem == null)
             {
-                this.ResumeLayout(false);
+                this.ResumeLayout();
                 return;
             }
 
@@ -265,7 +265,7 @@ namespace Evberen.Controls.Elements.ListView
             }
 			// Hides labels left over from columns or items removed since they were created.
 			this.HideUnusedLabels();
-            this.ResumeLayout(false);
+            this.ResumeLayout();
         }
 
         protected void HideUnusedLabels()

@@ -5,16 +5,18 @@ using Evberen.Controls.Elements.TabbedAdv.Interfaces;
 namespace Evberen.Controls.Elements.TabbedAdv.Controls
 {
 	/// <summary>
-	/// A tab of a TabbedAdv: the header button, named after the tab, and the detail control in
-	/// Tag. The header stays blue while the tab is selected.
+	/// A tab of a TabbedAdv: the header button, named after the tab, and its detail control. The
+	/// header stays blue while the tab is selected.
 	/// </summary>
 	public class TabbedItem : BlueToggleButton
 	{
+		private TabDetailControl detailControl;
+
 		public TabbedItem(string name, TabDetailControl detailControl)
 		{
 			Name = name;
 			Text = name;
-			Tag = detailControl;
+			this.detailControl = detailControl;
 			DrawImage = false;
 			DrawGrayBorder = true;
 			TextAlign = ContentAlignment.MiddleLeft;
@@ -23,7 +25,7 @@ namespace Evberen.Controls.Elements.TabbedAdv.Controls
 
 		public TabDetailControl DetailControl
 		{
-			get {return (TabDetailControl)Tag;}
+			get {return detailControl;}
 		}
 
 		/// <summary>

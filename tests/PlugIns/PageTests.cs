@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using Evberen.Controls.Elements.TreeListView;
+using PDI_UserData;
+using PDI_View;
+using Xunit;
+
+namespace Evberen.Tests.PlugIns
+{
+	using Manager = PDInfoManager.Manager;
+
+	/// <summary>
+	/// The View and User data tabs on Manager.Data.
+	/// </summary>
+	public class PageTests
+	{
+		[Fact]
+		public void TheViewListsTheObjectTreeWithItsParameters()
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<objectpar><obj name=\"PacDrive\" id=\"02020000\" objectid=\"C400\" icon1=\"C400.ico\">" +
+				"<par pid=\"IecState\" logaddr=\"02020030\" datatype=\"USINT\" datatypesize=\"1\" fieldtype=\"DEC\" value=\"2\" />" +
+				"<obj name=\"Axis1\" id=\"02010001\" objectid=\"MC4\" icon1=\"MC4.ico\" /></obj></objectpar>");
+			Manager.Instance.Data.Reset();
+			Manager.Instance.Data.SetObjectPar(doc.DocumentElement);
+
+			using (CtrlPlugInView page = new CtrlPlugInView())
+			{
+				page.DataChanged();
+
+				TreeListView list = (TreeListView)page.Controls.Find("list", true)[0];
+				TreeListViewItem controller = list.Items[0];
+				Assert.Equal("PacDrive", controller.Text);
+				Assert.Equal(2, controller.Items.Count);
+				Assert.Equal("Value", list.Columns[2].Text);
+			}
+		}
+
+		[Fact]
+		public void TheMachineNameEnteredIsKeptInTheSavedFile()
+		{
+			Manager.Instance.Data.Reset();
+			string file = Path.Combine(Path.GetTempPath(), "evberen-userdata-" + Guid.NewGuid().ToString("N") + ".pdi");
+			using (CtrlPlugInUserData page = new CtrlPlugInUserData())
+			{
+				page.Controls.Find("txtControllerHardware", true)[0].Text = "HW-1";
+				page.Controls.Find("txtMachineName", true)[0].Text = "Line 7";
+
+				Assert.True(page.ApproveHide());
+			}
+			Manager.Instance.Data.Save(file);
+			Manager.Instance.Data.Reset();
+			Manager.Instance.Data.Load(file);
+
+			Assert.Equal("Line 7", Manager.Instance.Data.GetUserInfo().SelectSingleNode("machinename").InnerText);
+		}
+	}
+}
