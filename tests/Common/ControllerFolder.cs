@@ -23,14 +23,14 @@ namespace Evberen.Tests.Common
 			File.WriteAllText(Path.Combine(dir, "controller.ini"), "type=C400\nfirmware=V01.24.33.F0\niec=stopped\n");
 			File.WriteAllText(Path.Combine(dir, "messagelogger.txt"),
 				"Messagelogger C400\n" +
-				"No;Date;Time;Class;Code;Source;Axis;Text\n" +
-				"1;2026-01-05;10:00:01;Info;100;System;0;Controller started\n" +
-				"2;2026-01-05;10:00:05;Error;8012;Sercos;1;Axis 1 not ready\n");
+				"No;Timestamp;Type;Object;Instance;Code;Message1;Message2\n" +
+				"1;2026-01-05 10:00:01;Info;System;0;100;Controller started;\n" +
+				"2;2026-01-05 10:00:05;Error;Sercos;1;8012;Axis 1 not ready;\n");
 			File.WriteAllText(Path.Combine(dir, "sercos.xml"),
 				"<SERCOS_CONFIG_INFO_VERSION1><SCI>" +
-				"<SCI_ENTRY LogAdr=\"0x02010001\" DeviceType=\"1\" Address=\"1\" PhysicalPosition=\"0\" Name=\"Axis1\" />" +
-				"<SCI_ENTRY LogAdr=\"0x02010002\" DeviceType=\"1\" Address=\"2\" PhysicalPosition=\"0\" Name=\"Axis2\" />" +
-				"<SCI_ENTRY LogAdr=\"0x02010003\" DeviceType=\"2\" Address=\"3\" PhysicalPosition=\"0\" Name=\"Module3\" />" +
+				"<SCI_ENTRY LogAdr=\"0x02010001\" DeviceType=\"1\" Address=\"1\" PhysicalPosition=\"0\" Name=\"Axis1\" ControllerType=\"MC-4\" MotorType=\"SH071\" />" +
+				"<SCI_ENTRY LogAdr=\"0x02010002\" DeviceType=\"1\" Address=\"2\" PhysicalPosition=\"0\" Name=\"Axis2\" ControllerType=\"MC-4\" MotorType=\"SH071\" />" +
+				"<SCI_ENTRY LogAdr=\"0x02010003\" DeviceType=\"2\" Address=\"3\" PhysicalPosition=\"0\" Name=\"Module3\" ControllerType=\"SCL\" />" +
 				"</SCI></SERCOS_CONFIG_INFO_VERSION1>");
 			File.WriteAllText(Path.Combine(dir, "parameters.txt"),
 				"# logical address = value\n" +
