@@ -30,7 +30,7 @@ namespace Evberen.Tests.Common
 				"<SERCOS_CONFIG_INFO_VERSION1><SCI>" +
 				"<SCI_ENTRY LogAdr=\"0x02010001\" DeviceType=\"1\" Address=\"1\" PhysicalPosition=\"0\" Name=\"Axis1\" ControllerType=\"MC-4\" MotorType=\"SH071\" />" +
 				"<SCI_ENTRY LogAdr=\"0x02010002\" DeviceType=\"1\" Address=\"2\" PhysicalPosition=\"0\" Name=\"Axis2\" ControllerType=\"MC-4\" MotorType=\"SH071\" />" +
-				"<SCI_ENTRY LogAdr=\"0x02010003\" DeviceType=\"2\" Address=\"3\" PhysicalPosition=\"0\" Name=\"Module3\" ControllerType=\"SCL\" />" +
+				"<SCI_ENTRY LogAdr=\"0x02010003\" DeviceType=\"1\" Address=\"3\" PhysicalPosition=\"0\" Name=\"Axis3\" ControllerType=\"MC-4\" MotorType=\"\" />" +
 				"</SCI></SERCOS_CONFIG_INFO_VERSION1>");
 			File.WriteAllText(Path.Combine(dir, "parameters.txt"),
 				"# logical address = value\n" +
