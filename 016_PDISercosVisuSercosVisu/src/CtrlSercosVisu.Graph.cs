@@ -42,9 +42,8 @@ namespace PDI_SercosVisu.SercosVisu
 			{
 				return;
 			}
+			// The drawing keeps the size it has grown to; the graph's own pane size grew with it.
 			selectedComponent = null;
-			panDrawContentSize = new Size(panDrawFrame.Width, panDrawFrame.Height);
-			ResizeDrawContent(zoomFactor);
 			graphInfo.SetFacilityConfiguration(devices, objPar);
 			FitContentToScreenInitially();
 			panDrawContent.Invalidate();
