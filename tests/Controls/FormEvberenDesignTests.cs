@@ -53,5 +53,27 @@ namespace Evberen.Tests.Controls
 				Assert.Equal("About...", form.ContextMenu.MenuItems[1].Text);
 			}
 		}
+
+		[Fact]
+		public void AButtonShownAfterTheFormGrewJoinsTheRow()
+		{
+			using (MainForm form = new MainForm())
+			{
+				// Added hidden, as PD-Info's Refresh button, and shown once the form has its size.
+				XPButton refresh = new XPButton();
+				refresh.Size = new Size(30, 23);
+				refresh.Visible = false;
+				form.Controls.Add(refresh);
+				form.AddButton(refresh);
+				form.Show();
+				Application.DoEvents();
+				form.ClientSize = new Size(form.ClientSize.Width + 200, form.ClientSize.Height + 100);
+				Application.DoEvents();
+
+				refresh.Visible = true;
+				Assert.Equal(form.btnClose.Top, refresh.Top);
+				Assert.Equal(form.btnClose.Left - 8, refresh.Right);
+			}
+		}
 	}
 }

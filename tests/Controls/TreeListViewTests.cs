@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Evberen.Controls.Elements.TreeListView;
 using Xunit;
@@ -47,6 +49,33 @@ namespace Evberen.Tests.Controls
 				Assert.Equal(new[] { "Messageloggers" }, Texts(rows));
 				list.ExpandAll();
 				Assert.Equal(4, rows.Items.Count);
+			}
+		}
+
+		[Fact]
+		public void AClickBesideAnEmptyFirstColumnSelectsTheEntry()
+		{
+			using (Form form = new Form())
+			{
+				// A message logger entry: no text in the first column, its number in the second.
+				TreeListView list = new TreeListView();
+				list.Columns.Add("MessageLogger", 100, HorizontalAlignment.Left);
+				list.Columns.Add("No.", 100, HorizontalAlignment.Left);
+				form.Controls.Add(list);
+				TreeListViewItem entry = new TreeListViewItem("");
+				entry.SubItems.Add("7");
+				list.Items.Add(entry);
+				form.Show();
+				Application.DoEvents();
+
+				// A left click in the second column, given to the inner control of Mono's ListView
+				// that takes the mouse over the rows.
+				Control rows = (Control)typeof(ListView).GetField("item_control", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+				Rectangle row = ((ListView)list).Items[0].Bounds;
+				typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(rows, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 150, row.Top + row.Height / 2, 0) });
+				Assert.Equal(1, list.SelectedItems.Count);
+				Assert.Same(entry, list.SelectedItems[0]);
 			}
 		}
 

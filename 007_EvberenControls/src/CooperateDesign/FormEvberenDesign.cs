@@ -110,6 +110,9 @@ namespace Evberen.Controls.CooperateDesign
 			try 
 			{
 				((Control)button).Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+				// Mono's anchor layout does not move a hidden button, so the row is placed again
+				// when one is shown or hidden.
+				((Control)button).VisibleChanged += new EventHandler(Button_VisibleChanged);
 			} 
 			catch(Exception){}
 			int ret = buttonList.Add(button);
@@ -137,6 +140,7 @@ namespace Evberen.Controls.CooperateDesign
 			try 
 			{
 				((Control)button).Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+				((Control)button).VisibleChanged += new EventHandler(Button_VisibleChanged);
 			} 
 			catch(Exception){}
 
@@ -167,6 +171,11 @@ namespace Evberen.Controls.CooperateDesign
 			// Throws for an index outside 0..Count-1. Indices 0 and 1 are the built-in Help and
 			// Info buttons unless buttons were inserted before them.
 			buttonList.RemoveAt(index);
+			RecalcPosition();
+		}
+
+		private void Button_VisibleChanged(object sender, EventArgs e)
+		{
 			RecalcPosition();
 		}
 

@@ -515,6 +515,10 @@ namespace PDI_SercosVisu
         private void ctrlSercosVisu1_CompSelected(object sender, PDI_SercosVisu.SercosVisu.ComponentSelectedEventArgs e)
         {
             propertyGrid1.SelectedObject = e.SelectedComponent;
+            // Mono does not re-anchor the hidden propertyGrid1, from which the views below are
+            // placed, so it first takes the place of the view that is shown and follows the page.
+            Control shownView = this.genericViewCtrlNew != null ? (Control)this.genericViewCtrlNew : this.genericViewCtrl;
+            propertyGrid1.SetBounds(shownView.Left + 7, shownView.Top + 8, shownView.Width - 15, shownView.Height - 16);
 
             // Reset first so a deselection or a non-device selection leaves no stale code for the
             // diagnostic help request.

@@ -27,6 +27,9 @@ namespace Evberen.Controls.Elements.TreeListView
 			selectedItems = new SelectedTreeListViewItemCollection(this);
 			View = View.Details;
 			OwnerDraw = true;
+			// Rows whose first column is empty can be clicked anywhere: Mono's ListView otherwise
+			// hit-tests only the first column's text.
+			FullRowSelect = true;
 		}
 
 		/// <summary>
