@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Evberen.Utility.Events;
+using Evberen.Utility.Printing;
 using PD_Info;
+using PD_Info.Ctrl;
 using PD_Info.Commandline;
 using Xunit;
 
@@ -52,6 +55,40 @@ namespace Evberen.Tests.PDInfo
 				Assert.Equal("home", top.Pagename);
 				Assert.True(((Control) top).Visible);
 			}
+		}
+
+		[Fact]
+		public void PlugInPagesAreOfferedForPrintWithTheirContent()
+		{
+			InProgramDomain(PrintViewPage);
+		}
+
+		static void PrintViewPage()
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			doc.LoadXml("<objectpar><obj name=\"PacDrive\" id=\"02020000\" objectid=\"C400\" icon1=\"C400.ico\">" +
+				"<par pid=\"IecState\" logaddr=\"02020030\" datatype=\"USINT\" datatypesize=\"1\" fieldtype=\"DEC\" value=\"2\" /></obj></objectpar>");
+			PDInfoManager.Manager.Instance.Data.SetObjectPar(doc.DocumentElement);
+			// The plug-ins lie beside PD-Info.exe, not beside the test runner.
+			typeof(CtrlPlugIn).GetField("DLLPATHintern", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Path.GetDirectoryName(typeof(FrmPDInfo).Assembly.Location));
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			using (FrmPDInfo form = new FrmPDInfo("PacDrive Diagnostics"))
+			{
+				form.Show();
+				Application.DoEvents();
+				IPrintPage view = null;
+				foreach (IPrintPage page in PrintManager.Instance.GetPrintablePages())
+					if (page is IEventPage && ((IEventPage) page).Pagename == "view")
+						view = page;
+				Assert.NotNull(view);
+
+				PrintManager.Instance.Print(new ArrayList(new object[] { view }), folder);
+			}
+			string html = File.ReadAllText(Path.Combine(folder, "index.html"));
+			Directory.Delete(folder, true);
+			Assert.Contains("headline('View')", html);
+			Assert.Contains("PacDrive", html);
+			Assert.Contains("IecState", html);
 		}
 
 		[Fact]

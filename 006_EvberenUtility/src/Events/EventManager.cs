@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
+using Evberen.Utility.Printing;
 
 namespace Evberen.Utility.Events
 {
@@ -71,7 +72,8 @@ namespace Evberen.Utility.Events
 
 		/// <summary>
 		/// Registers the page below parent (null: the root), together with the pages inside it.
-		/// A page registered before its parent is attached when the parent registers.
+		/// A page registered before its parent is attached when the parent registers. A page
+		/// that can be printed is registered with the PrintManager as well.
 		/// </summary>
 		public void RegisterPage(IEventPage page, IEventPage parent)
 		{
@@ -81,6 +83,8 @@ namespace Evberen.Utility.Events
 				PageNode parentNode = parent == null ? root : GetNode(parent);
 				if (node.Parent != null)
 					node.Parent.SubNodes.Remove(node);
+				else if (page is IPrintPage)
+					PrintManager.Instance.Register((IPrintPage)page);
 				node.Parent = parentNode;
 				parentNode.SubNodes.Add(node);
 				if (page is Control)
@@ -112,7 +116,7 @@ namespace Evberen.Utility.Events
 		}
 
 		/// <summary>
-		/// Removes the page and the pages below it.
+		/// Removes the page and the pages below it, from the PrintManager too.
 		/// </summary>
 		public void UnRegisterPage(IEventPage page)
 		{
@@ -132,6 +136,8 @@ namespace Evberen.Utility.Events
 		private void Forget(PageNode node)
 		{
 			nodes.Remove(node.Page);
+			if (node.Page is IPrintPage)
+				PrintManager.Instance.UnRegister((IPrintPage)node.Page);
 			foreach (PageNode sub in node.SubNodes)
 				Forget(sub);
 		}

@@ -189,7 +189,7 @@ namespace Evberen.Controls.Printing
 			this.lvPages.Name = "lvPages";
 			this.lvPages.Size = new System.Drawing.Size(448, 360);
 			this.lvPages.TabIndex = 2;
-			this.lvPages.View = System.Windows.Forms.View.Details;
+			this.lvPages.View = System.Windows.Forms.View.List;
 			// 
 			// lblDescription
 			// 
