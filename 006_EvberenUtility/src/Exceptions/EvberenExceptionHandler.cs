@@ -108,7 +108,7 @@ namespace Evberen.Utility.Exceptions {
         }
 
         public static DialogResult ShowThreadExceptionDialog(Exception exception) {
-            // A null message means the form is shown with no extra note.
+            // A null message leaves the form with the exception's own message.
             return ShowThreadExceptionDialog(exception, null);
         }
 

@@ -48,12 +48,12 @@ namespace Evberen.Utility.Exceptions
 		}
 
 		/// <summary>
-		/// The text above the details
+		/// The text above the details; null keeps the exception's own message
 		/// </summary>
 		public string Message
 		{
 			get { return labelMessage.Text; }
-			set { labelMessage.Text = value; }
+			set { if (value != null) labelMessage.Text = value; }
 		}
 	}
 }

@@ -117,6 +117,18 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 
 		#region Initialisierung
 
+		public DialogApplication()
+
+		{
+
+			// Dieser Aufruf ist für den Windows Form-Designer erforderlich.
+
+			InitializeComponent();
+
+		}
+
+
+
 		/// <summary>
 
 		/// Die verwendeten Ressourcen bereinigen.
