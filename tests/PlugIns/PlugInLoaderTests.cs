@@ -17,6 +17,14 @@ namespace Evberen.Tests.PlugIns
 	/// </summary>
 	public class PlugInLoaderTests
 	{
+		/// <summary>
+		/// The generic views register with PrintManager.Instance, which names its files after the
+		/// entry assembly that the test runner's AppDomain lacks, so the test gives it its own.
+		/// </summary>
+		private class PrintManager : Evberen.Utility.Printing.PrintManager
+		{
+		}
+
 		private const string Plugin =
 			"<plugin><button text=\"Application {0}\" /><pages><page viewname=\"communicationLog\"><button text=\"Log\" /></page></pages>" +
 			"<views><view name=\"communicationLog\" showtype=\"generic\" title=\"Log\"><columns /><xpaths /></view></views></plugin>";
@@ -50,6 +58,7 @@ namespace Evberen.Tests.PlugIns
 			foreach (string name in new string[] { "PDI_General", "PDI_View", "PDI_UserData", "PDI_SercosVisu", "PDI_ApplicationData" })
 				File.Copy(Path.Combine(bin, name + ".dll"), Path.Combine(dir, name + ".dll"));
 			typeof(CtrlPlugIn).GetField("DLLPATHintern", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, dir);
+			typeof(PrintManager).BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new PrintManager());
 
 			Manager.Instance.Data.Reset();
 			SetApplicationData(1);
