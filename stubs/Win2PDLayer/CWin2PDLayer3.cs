@@ -2,8 +2,8 @@
 // controller through the gateway. It is no real controller link: it simulates a controller from
 // the folder named by the environment variable EVBEREN_CONTROLLER_DIR, whatever TCP/IP address,
 // COM port, modem or gateway it is given:
-//   controller.ini      type=..., firmware=V01.24.33.F0, iec=running|stopped (ip/mask/gateway are
-//                       written by the set-communication service 0xE0 00)
+//   controller.ini      type=C400/VxWorks/5.4/32, firmware=V00.24.33, iec=running|stopped
+//                       (ip/mask/gateway are written by the set-communication service 0xE0 00)
 //   ide0\...            the controller's ide0:\ file system (any device "xyz:" is the folder xyz)
 //   messagelogger.txt   the message logger text
 //   sercos.xml          the Sercos configuration info text

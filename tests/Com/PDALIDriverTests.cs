@@ -65,7 +65,7 @@ namespace Evberen.Tests.Com
 			File.WriteAllText(Path.Combine(folder, "ide0", "Data", "b.txt"), "three");
 			File.WriteAllText(Path.Combine(folder, "ide0", "Data", "c.log"), "skipped by the mask");
 			Connect();
-			Assert.Equal("C400", driver.GetActiveControllerType());
+			Assert.Equal("C400/VxWorks/5.4/32", driver.GetActiveControllerType());
 
 			IDirectoryInformation listing = null;
 			driver.ReadDirectoryInfoFinishedEvent += (sender, success, error, info) => listing = info;
@@ -156,7 +156,7 @@ namespace Evberen.Tests.Com
 			Assert.True(driver.ConnectStart(ComPort.ComPort2));
 			WaitFor(() => connected.HasValue);
 			Assert.True(connected.Value);
-			Assert.Equal("V01.24.33.F0", driver.GetActiveFWVersion());
+			Assert.Equal("V00.24.33", driver.GetActiveFWVersion());
 
 			string sercos = null;
 			driver.ReadSercosConfigInfoFinishedEvent += (sender, success, error, info) => sercos = success ? info : "";

@@ -20,7 +20,7 @@ namespace Evberen.Tests.Common
 			Directory.CreateDirectory(Path.Combine(dir, "ide0", "Logs"));
 			File.WriteAllText(Path.Combine(dir, "ide0", "boot.ini"), "[boot]\nkernel=kernelC1\n");
 			File.WriteAllText(Path.Combine(dir, "ide0", "Logs", "messages.log"), "system started\n");
-			File.WriteAllText(Path.Combine(dir, "controller.ini"), "type=C400\nfirmware=V01.24.33.F0\niec=stopped\n");
+			File.WriteAllText(Path.Combine(dir, "controller.ini"), "type=C400/VxWorks/5.4/32\nfirmware=V00.24.33\niec=stopped\n");
 			File.WriteAllText(Path.Combine(dir, "messagelogger.txt"),
 				"Messagelogger C400\n" +
 				"No;Timestamp;Type;Object;Instance;Code;Message1;Message2\n" +
@@ -34,7 +34,22 @@ namespace Evberen.Tests.Common
 				"</SCI></SERCOS_CONFIG_INFO_VERSION1>");
 			File.WriteAllText(Path.Combine(dir, "parameters.txt"),
 				"# logical address = value\n" +
+				"# the C400 (02020000): DiagCode, HW_Code, IecState, SerialNumber\n" +
+				"0x02020010 = 0\n" +
+				"0x02020020 = \"HW 01.02\"\n" +
+				"0x02020030 = 1\n" +
+				"0x02020034 = 123456\n" +
+				"# the RTB (02020040): RingStatusCode, Phase, RingStatus\n" +
+				"0x02020040 = 0\n" +
+				"0x02020044 = 4\n" +
 				"0x02020048 = \"ring closed\"\n" +
+				"# the drives (02010001 to 02010003): DiagCode, Temperature\n" +
+				"0x02011001 = 0\n" +
+				"0x02011101 = 35\n" +
+				"0x02011002 = 0\n" +
+				"0x02011102 = 37\n" +
+				"0x02011003 = 0\n" +
+				"0x02011103 = 36\n" +
 				"0x00010001 = 42\n" +
 				"0x00010002 = 1.5\n");
 			Environment.SetEnvironmentVariable(Setting, dir);

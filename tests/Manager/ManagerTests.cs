@@ -21,16 +21,15 @@ namespace Evberen.Tests.Manager
 	public class ManagerTests
 	{
 		/// <summary>
-		/// The sample controller with a customer.scf (the C400 and one drive), the values of the
-		/// C400's parameters that the OV description names and a running IEC application with one
-		/// data element.
+		/// The sample controller with a customer.scf (the C400, one drive and the RTB) and a running
+		/// IEC application with one data element.
 		/// </summary>
 		private static void CreateController(string firmware)
 		{
 			string dir = ControllerFolder.Create();
-			File.WriteAllText(Path.Combine(dir, "controller.ini"), "type=C400\nfirmware=" + firmware + "\niec=running\n");
-			File.WriteAllText(Path.Combine(dir, "ide0", "customer.scf"), "5F 02020000 ffffffff\n10 02010001 02020000\n");
-			File.AppendAllText(Path.Combine(dir, "parameters.txt"), "0x02020030 = 2\n0x02020034 = 123456\n");
+			File.WriteAllText(Path.Combine(dir, "controller.ini"), "type=C400/VxWorks/5.4/32\nfirmware=" + firmware + "\niec=running\n");
+			File.WriteAllText(Path.Combine(dir, "ide0", "customer.scf"), "5F 02020000 ffffffff\n10 02010001 02020000\n20 02020040 02020000\n");
+			File.AppendAllText(Path.Combine(dir, "parameters.txt"), "0x02020030 = 2\n");
 			Directory.CreateDirectory(Path.Combine(dir, "ram0"));
 			Directory.CreateDirectory(Path.Combine(dir, "application"));
 			File.WriteAllText(Path.Combine(dir, "ram0", "diag_com.pd"), "<diag_com><version>1.0</version><marker_area_start_address>100</marker_area_start_address></diag_com>");
@@ -79,7 +78,7 @@ namespace Evberen.Tests.Manager
 		[Fact]
 		public void UpdateDataReadsApplicationDataMessageLoggerParametersAndSercosConfiguration()
 		{
-			CreateController("V01.24.33.F0");
+			CreateController("V00.24.33");
 
 			Assert.Empty(ConnectAndUpdate());
 
@@ -89,6 +88,8 @@ namespace Evberen.Tests.Manager
 			Assert.Equal("Running", objectPar.SelectSingleNode("obj[@objectid='C400']/par[@pid='IecState']/@value").Value);
 			Assert.Equal("123456", objectPar.SelectSingleNode("obj/par[@pid='SerialNumber']/@value").Value);
 			Assert.Equal("02010001", objectPar.SelectSingleNode("obj/obj[@objectid='MC4']/@id").Value);
+			Assert.Equal("ring closed", objectPar.SelectSingleNode("obj/obj[@name='RTB']/par[@pid='RingStatus']/@value").Value);
+			Assert.Null(objectPar.SelectSingleNode("//par[@value='not readable']"));
 			Assert.NotNull(Manager.Instance.Data.GetApplicationData().SelectSingleNode("datasections/datasection[@name='default']/node"));
 			XmlNode sercos = Manager.Instance.Data.GetSercosConfigInfo();
 			Assert.Equal("ring closed", sercos.Attributes["ringstatus_parameter"].Value);
@@ -98,10 +99,10 @@ namespace Evberen.Tests.Manager
 		[Fact]
 		public void FirmwareWithoutOwnDescriptionIsReadWithTheNextLowerOne()
 		{
-			CreateController("V01.24.53.F0");
+			CreateController("V00.24.53");
 
 			Assert.Equal(new object[] { Manager.Errors.FallbackIni }, ConnectAndUpdate().ToArray());
-			Assert.Equal("OV012433_PacDriveC400.ini", Manager.Instance.FallbackIni);
+			Assert.Equal("OV002433_PacDriveC400.ini", Manager.Instance.FallbackIni);
 			Assert.Equal("Running", Manager.Instance.Data.GetObjectPar().SelectSingleNode("obj/par[@pid='IecState']/@value").Value);
 		}
 

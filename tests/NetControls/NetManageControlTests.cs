@@ -190,5 +190,31 @@ namespace Evberen.Tests.NetControls
 				Assert.Equal(document.DocumentElement.OuterXml, loaded.ToXml().OuterXml);
 			}
 		}
+
+		[Fact]
+		public void FavoriteMenuItemsHaveTheirTexts()
+		{
+			XmlDocument document = new XmlDocument();
+			document.LoadXml("<Favorites><Favorite name=\"Line A\" /></Favorites>");
+			using (Form form = new Form())
+			{
+				CtrlFavoriteCommandBar favorites = new CtrlFavoriteCommandBar(new CommandBarManager(form));
+				favorites.FromXml(document.DocumentElement);
+
+				// "New favorite" and the favourite's own menu: Select, Rename, Delete.
+				System.Collections.ArrayList items = new System.Collections.ArrayList(favorites.GetMenu());
+				items.AddRange(favorites.GetMenuItems("Line A"));
+				int named = 0;
+				foreach (CommandBarItem item in items)
+				{
+					if (!(item is CommandBarSeparator) && !(item is CommandBarMenu))
+					{
+						Assert.False(string.IsNullOrEmpty(item.Text));
+						named++;
+					}
+				}
+				Assert.Equal(4, named);
+			}
+		}
 	}
 }

@@ -50,7 +50,7 @@ namespace Evberen.Tests.PDInfo
 			Assert.False(new Batch().Start());
 
 			string controller = ControllerFolder.Create();
-			System.IO.File.WriteAllText(Path.Combine(controller, "ide0", "customer.scf"), "5F 02020000 ffffffff\n");
+			System.IO.File.WriteAllText(Path.Combine(controller, "ide0", "customer.scf"), "5F 02020000 ffffffff\n10 02010001 02020000\n20 02020040 02020000\n");
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdi");
 			Assert.Equal(0, RunMain("-save", "ip", "127.0.0.1", "file", file));
 

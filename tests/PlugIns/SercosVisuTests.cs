@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
+using PDI_ApplicationData;
 using PDI_SercosVisu;
 using PDI_SercosVisu.SercosVisu;
 using Xunit;
@@ -26,14 +27,21 @@ namespace Evberen.Tests.PlugIns
 			return doc.DocumentElement;
 		}
 
+		/// <summary>
+		/// The component descriptions shipped beside the plug-in.
+		/// </summary>
+		private static ComponentDescriptionList Descriptions()
+		{
+			using (FileStream fs = File.OpenRead(Path.Combine(Path.GetDirectoryName(typeof(Manager).Assembly.Location), "ExternalResource", "PDI_SercosVisu", "ComponentDescriptions.xml")))
+			{
+				return (ComponentDescriptionList)new XmlSerializer(typeof(ComponentDescriptionList)).Deserialize(fs);
+			}
+		}
+
 		[Fact]
 		public void ThreeDrivesAreLaidOutInARingWithTheController()
 		{
-			ComponentDescriptionList descriptions;
-			using (FileStream fs = File.OpenRead(Path.Combine(Path.GetDirectoryName(typeof(Manager).Assembly.Location), "ExternalResource", "PDI_SercosVisu", "ComponentDescriptions.xml")))
-			{
-				descriptions = (ComponentDescriptionList)new XmlSerializer(typeof(ComponentDescriptionList)).Deserialize(fs);
-			}
+			ComponentDescriptionList descriptions = Descriptions();
 			XmlNode sercos = Node("<sercosconfiginfo><SERCOS_CONFIG_INFO_VERSION1><SCI>" + string.Format(Drive, 1) + string.Format(Drive, 2) + string.Format(Drive, 3) + "</SCI></SERCOS_CONFIG_INFO_VERSION1></sercosconfiginfo>");
 			XmlNode objpar = Node("<objectpar><obj name=\"PacDrive\" id=\"02020000\" objectid=\"C400\"><par pid=\"RingStatus\" value=\"ring closed\" /></obj></objectpar>");
 
@@ -65,6 +73,34 @@ namespace Evberen.Tests.PlugIns
 				previous = drive;
 			}
 			Assert.Same(controller, previous.GetConnectorByFunction("out").ConnectedConnector.ParentDevice);
+		}
+
+		[Fact]
+		public void ASelectedDriveShowsItsParameters()
+		{
+			XmlNode sercos = Node("<sercosconfiginfo><SERCOS_CONFIG_INFO_VERSION1><SCI>" + string.Format(Drive, 1) + "</SCI></SERCOS_CONFIG_INFO_VERSION1></sercosconfiginfo>");
+			XmlNode objpar = Node("<objectpar><obj name=\"C400\" id=\"02020000\" objectid=\"C400\">" +
+				"<obj name=\"MC4_0\" id=\"02010001\" objectid=\"MC4\"><par pid=\"DiagCode\" value=\"0\" /><par pid=\"Temperature\" value=\"35\" /></obj></obj></objectpar>");
+			Xml2Components converter = new Xml2Components();
+			converter.SetComponentDescriptionList(Descriptions());
+			Device drive = null;
+			foreach (Device device in converter.GetDevices(sercos, objpar))
+			{
+				if (device.DeviceType == 1)
+					drive = device;
+			}
+
+			// As the page does on a selection: the drive's view, filled from the object parameters.
+			XmlDocument description = new XmlDocument();
+			description.LoadXml(drive.GetXMLParameterNode().OuterXml);
+			CtrlGenericView view = CtrlGenericView.CreateView(description);
+			view.UpdateData(objpar);
+
+			string rows = "";
+			foreach (ListViewItem item in view.List.Items)
+				rows += item.SubItems[0].Text + "=" + (item.SubItems.Count > 1 ? item.SubItems[1].Text : "") + ";";
+			Assert.Contains("DiagCode=0;", rows);
+			Assert.Contains("Temperature=35;", rows);
 		}
 
 		[Fact]
