@@ -2,7 +2,7 @@
  * Stand-in for the user32.dll functions (Windows) that Evberen.Controls and
  * Evberen.Netmanage.Core call, for Mono on Linux, where windows have no system menu and Mono's
  * ListView keeps no native column order. Only the functions that 007 Forms/CloseButton.cs,
- * 007 Elements/ListView/ListView.cs and 005 CoreEntry.cs declare.
+ * 007 Elements/ListView/ListView.cs, 005 CoreEntry.cs and 006 Win32Api/APIsClipboard.cs declare.
  */
 #include <dlfcn.h>
 #include <stdint.h>
@@ -97,4 +97,51 @@ void *FindWindow(const char *lpClassName, const char *lpWindowName)
 		closeDisplay(display);
 	}
 	return (void *)(uintptr_t)found;
+}
+
+/*
+ * The clipboard of APIsClipboard. It is the CLIPBOARD selection of the X display (DISPLAY), the
+ * one Mono's Clipboard uses; emptying it leaves the selection without an owner. The clipboard is
+ * opened by one window at a time within this process.
+ */
+typedef unsigned long (*XInternAtomFn)(void *, const char *, int);
+typedef int (*XSetSelectionOwnerFn)(void *, unsigned long, unsigned long, unsigned long);
+
+static int clipboardOpen;
+static void *clipboardWindow;
+
+int OpenClipboard(void *hWnd)
+{
+	if (clipboardOpen && clipboardWindow != hWnd)
+		return 0;
+	clipboardOpen = 1;
+	clipboardWindow = hWnd;
+	return 1;
+}
+
+int EmptyClipboard(void)
+{
+	void *x11 = dlopen("libX11.so.6", RTLD_LAZY);
+	if (!clipboardOpen || !x11)
+		return 0;
+	XOpenDisplayFn openDisplay = (XOpenDisplayFn)dlsym(x11, "XOpenDisplay");
+	XCloseDisplayFn closeDisplay = (XCloseDisplayFn)dlsym(x11, "XCloseDisplay");
+	XInternAtomFn internAtom = (XInternAtomFn)dlsym(x11, "XInternAtom");
+	XSetSelectionOwnerFn setSelectionOwner = (XSetSelectionOwnerFn)dlsym(x11, "XSetSelectionOwner");
+	void *display = openDisplay && closeDisplay && internAtom && setSelectionOwner ? openDisplay(NULL) : NULL;
+	if (!display)
+		return 0;
+	/* owner None at CurrentTime; closing the display sends the request */
+	setSelectionOwner(display, internAtom(display, "CLIPBOARD", 0), 0, 0);
+	closeDisplay(display);
+	return 1;
+}
+
+int CloseClipboard(void)
+{
+	if (!clipboardOpen)
+		return 0;
+	clipboardOpen = 0;
+	clipboardWindow = 0;
+	return 1;
 }

@@ -365,9 +365,10 @@ namespace Evberen.Utility.Installer
           // Parent folders of every known product directory are searched as extra program-file
           // roots. The key is lower case, so matching "evberen" is case-insensitive; index - 1
           // drops the separator before it. Example: "c:\programme\evberen\epas-4 v20" gives
-          // "c:\programme".
+          // "c:\programme". A key that starts with it (Mono gives "" as program files) has no
+          // parent folder to add.
           int index = parent.IndexOf("evberen");
-          if (index != -1)
+          if (index > 0)
           {
             parent = parent.Substring(0, index - 1);
             if (!alternPaths.Contains(parent.ToLower()))
