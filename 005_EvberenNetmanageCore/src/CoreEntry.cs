@@ -680,7 +680,7 @@ namespace Evberen.Netmanage.Core
                 sendProtocol.AddElement(netbiosMode.ToString(NetmanageConvertingCultureInfo.Instance));
 
                 // Send data
-                sent = sendProtocol.SendTo(this.commandSocket, 27127, "255.255.255.255");
+                sent = sendProtocol.SendTo(this.commandSocket, 27127, this.engineSettings.IsP600 ? "127.0.0.1" : "255.255.255.255");
             }
             catch (Exception ex)
             {

@@ -223,7 +223,9 @@ namespace PD_Info
 						try
 						{
 							// The argument must be a key of the table from GetLanguages; a missing
-							// key or failed cast lands in the catch and ends with -1.
+							// key lands in the catch and ends with -1.
+							if (!MultiLanguageManager.Instance.GetLanguages().ContainsKey(args[counter + 1]))
+								throw new ArgumentException("Language not supported");
 							MultiLanguageManager.Instance.Language =
 								(System.Globalization.CultureInfo) MultiLanguageManager.Instance.GetLanguages()[
 								                                  	args[counter + 1]];

@@ -910,6 +910,8 @@ namespace PDI_ApplicationData
 					//note: this operator only return -1, 0 or 1 that is facultative to fit to MS .NET Framework specification
 					if (comparerA.IsGroupHeader & !comparerB.IsGroupHeader && result == 0)
 						return -1;
+					if (comparerB.IsGroupHeader & !comparerA.IsGroupHeader && result == 0)
+						return 1;
 					
 					if (result != 0)
 						return result; //sort groups

@@ -1292,8 +1292,8 @@ namespace PDI_MessageLogger
 					string val = item.SubItems[col].Text;
 					string colName = this.list.Columns[col].Text;
 					string testTxt = colName + "=" + val;
-					// The marker text is added on every popup, so it builds up unless MLMenuItem
-					// restores its text from resources.
+					// The context menu restores the caption from the string table before each popup,
+					// so only the current marker text follows it.
 					menuItemMarkLines.Text = menuItemMarkLines.Text + " (" + testTxt +")";
 					menuItemHelpDiagnosisCode.Visible = true;
 					menuItemHelpSeparator.Visible = true;

@@ -2,6 +2,9 @@
 // the netmanage requests on the loopback address, and answers a refresh (command 1000) with one
 // response packet per controller of its configuration, built by Evberen.Netmanage.Core's own
 // protocol classes and sent back to the sender's address at the reply port. It never broadcasts.
+// An edit-communication request (command 1002) for one of its MAC addresses sets that
+// controller's IP address, subnet mask, gateway and NetBIOS name (each whose mode is not 0), which
+// later refreshes report; mode 2 also stores them in the configuration file.
 // Usage: mono NetmanageController.exe [configuration.xml] (default: NetmanageController.xml beside it)
 using System;
 using System.IO;
@@ -9,13 +12,17 @@ using System.Net;
 using System.Net.Sockets;
 using System.Xml;
 
-using Evberen.Netmanage.Core.Communication.Packages;
+using Evberen.Netmanage.Core.Communication;
 using Evberen.Netmanage.Core.Communication.Protocol;
+using Evberen.Netmanage.Core.Controller;
 
 namespace NetmanageController
 {
 	public class Program
 	{
+		// The packet header: MAC address (18), command (4), version (2), checksum (2), size (4).
+		private const int HeaderSize = 30;
+
 		public static void Main(string[] args)
 		{
 			string path = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetmanageController.xml");
@@ -46,6 +53,12 @@ namespace NetmanageController
 
 				int command = 0;
 				short version = 0;
+				NetManageProtocolHeader header = length >= HeaderSize ? new NetManageProtocolHeader(request, 0) : null;
+				if (header != null && header.Command == (int)NetManageProtocol.Command.RequestEditCommunication && Checksum.GetChecksumIsOk(request, length, HeaderSize - 6))
+				{
+					Edit(root, path, header.MacAddress, request, length);
+					continue;
+				}
 				if (!NetManageReceiveProtocol.CheckHeader(request, length, ref command, ref version) || command != (int)NetManageProtocol.Command.RequestPublish)
 				{
 					Console.WriteLine("Ignored a packet of " + length + " bytes (command " + command + ") from " + sender);
@@ -55,17 +68,64 @@ namespace NetmanageController
 				IPEndPoint replyEndPoint = new IPEndPoint(((IPEndPoint)sender).Address, replyPort);
 				foreach (XmlElement controller in root.SelectNodes("Controller"))
 				{
-					LegacyControllerNetmanagePackage package = new LegacyControllerNetmanagePackage();
-					package.MacAddress = controller.GetAttribute("MacAddress");
-					package.Controller = controller.GetAttribute("Controller");
-					package.IpAddress = controller.GetAttribute("IpAddress");
-					package.FirmwareVersion = controller.GetAttribute("FirmwareVersion");
-					package.NodeName = controller.GetAttribute("NodeName");
-					byte[] response = package.CreatePublicResponse();
-					socket.SendTo(response, replyEndPoint);
-					Console.WriteLine("Answered the refresh of " + sender + " for " + package.MacAddress + " at " + replyEndPoint);
+					string[] values = new string[ControllerDefinition.ColMaxCount];
+					values[ControllerDefinition.OffsetMacAddress] = controller.GetAttribute("MacAddress");
+					values[ControllerDefinition.OffsetSignalstate] = "0";
+					values[ControllerDefinition.OffsetController] = controller.GetAttribute("Controller");
+					values[ControllerDefinition.OffsetIpaddress] = controller.GetAttribute("IpAddress");
+					values[ControllerDefinition.OffsetSubnetmask] = controller.GetAttribute("SubnetMask");
+					values[ControllerDefinition.OffsetGateway] = controller.GetAttribute("Gateway");
+					values[ControllerDefinition.OffsetNetbiosname] = controller.GetAttribute("NetbiosName");
+					values[ControllerDefinition.OffsetDhcpstate] = "0";
+					values[ControllerDefinition.OffsetFwversion] = controller.GetAttribute("FirmwareVersion");
+					values[ControllerDefinition.OffsetNodeName] = controller.GetAttribute("NodeName");
+					NetManageSendProtocol response = new NetManageSendProtocol(NetManageProtocol.SendAllMacAddress, (int)NetManageProtocol.Command.ResponsePublish, 1);
+					foreach (string value in values)
+					{
+						response.AddElement(value == null ? "" : value);
+					}
+					socket.SendTo(response.CreateSendBuffer(), replyEndPoint);
+					Console.WriteLine("Answered the refresh of " + sender + " for " + values[ControllerDefinition.OffsetMacAddress] + " at " + replyEndPoint);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The request's values: user, password, then IP address, subnet mask, gateway and NetBIOS
+		/// name, each followed by its mode (0 leaves it, 1 sets it, 2 sets and stores it).
+		/// </summary>
+		private static void Edit(XmlElement root, string path, string macAddress, byte[] request, int length)
+		{
+			XmlElement controller = null;
+			foreach (XmlElement candidate in root.SelectNodes("Controller"))
+			{
+				if (candidate.GetAttribute("MacAddress") == macAddress)
+				{
+					controller = candidate;
+				}
+			}
+			string[] values = null;
+			if (controller == null || !NetManageReceiveProtocol.GetDataBlockFormatString(request, HeaderSize, length, ref values, 10) || values.Length < 10)
+			{
+				Console.WriteLine("Ignored an edit-communication request for " + macAddress);
+				return;
+			}
+			string[] attributes = { "IpAddress", "SubnetMask", "Gateway", "NetbiosName" };
+			bool store = false;
+			for (int i = 0; i < attributes.Length; i++)
+			{
+				string mode = values[3 + 2 * i];
+				if (mode != "0")
+				{
+					controller.SetAttribute(attributes[i], values[2 + 2 * i]);
+				}
+				store |= mode == "2";
+			}
+			if (store)
+			{
+				root.OwnerDocument.Save(path);
+			}
+			Console.WriteLine("Edited the communication of " + macAddress + ": " + controller.OuterXml);
 		}
 	}
 }

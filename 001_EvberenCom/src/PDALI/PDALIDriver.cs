@@ -411,12 +411,31 @@ namespace Evberen.Com.PDALI
 
 		public string GetCommunicationParametersAsBase64()
 		{
-      return "";
+      if (!isInitialized)
+      {
+        return "";
+      }
+      return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(GetDialogParameters().GetXmlDialogParameters().OuterXml));
 		}
 
 		public bool SetCommunicationParametersFromBase64(string base64)
 		{
-      return true;
+      if (!isInitialized)
+      {
+        return false;
+      }
+      try
+      {
+        System.Xml.XmlDocument dialogparameters = new System.Xml.XmlDocument();
+        dialogparameters.XmlResolver = null;
+        dialogparameters.LoadXml(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(base64)));
+        return GetDialogParameters().SetXmlDialogParameters(dialogparameters);
+      }
+      catch (Exception e)
+      {
+        ErrorLog.WriteError(e, "SetCommunicationParametersFromBase64");
+        return false;
+      }
 		}
 
 		/// <summary>

@@ -199,10 +199,10 @@ namespace Evberen.Utility.Settings
         }
         public static void SaveAll(string applicationName, string version)
         {
-            // This saves to locations derived from the given name and version instead of the
-            // configured Path.
-            UserFile.Save(EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version));
-            AllUsersFile.Save(EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version));
+            // This saves to the files of the given name and version, named as SetPath names them,
+            // instead of the configured Path.
+            UserFile.Save(EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version) + "\\User.Settings.xml");
+            AllUsersFile.Save(EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version) + "\\Settings.xml");
         }
         public static void LoadAll()
         {
@@ -213,10 +213,12 @@ namespace Evberen.Utility.Settings
         }
         public static void LoadAll(string applicationName, string version)
         {
-            // The existence check uses the current Path, while the load uses the path built from
-            // the arguments, and those two can differ.
-            if (File.Exists(UserFile.Path)) UserFile.Load(EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version));
-            if (File.Exists(AllUsersFile.Path)) AllUsersFile.Load(EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version));
+            // Loads the files of the given name and version, named as SetPath names them; a file
+            // that does not exist yet is skipped.
+            string userPath = EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version) + "\\User.Settings.xml";
+            string allUsersPath = EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version) + "\\Settings.xml";
+            if (File.Exists(userPath)) UserFile.Load(userPath);
+            if (File.Exists(allUsersPath)) AllUsersFile.Load(allUsersPath);
         }
 
         /// <summary>

@@ -16,7 +16,8 @@ namespace Evberen.Utility.Commands.CommandLine
 
 		/// <summary>
 		/// Keeps the command with the most argument names seen so far at the front and appends the
-		/// rest, so the list is not fully sorted. Execute runs only the first command that matches.
+		/// rest, so the list is not fully sorted; a null list counts as none. Execute runs only the
+		/// first command that matches.
 		/// </summary>
 		public void AddCommand(IBatchCommand command)
 		{
@@ -24,7 +25,7 @@ namespace Evberen.Utility.Commands.CommandLine
 			{
 				IBatchCommand firstCommand = (IBatchCommand)commands[0];
 
-				if (command.ArgumentNames.Length > firstCommand.ArgumentNames.Length)
+				if (command.ArgumentNames != null && command.ArgumentNames.Length > (firstCommand.ArgumentNames == null ? 0 : firstCommand.ArgumentNames.Length))
 				{
 					commands.Insert(0, command);
 				}

@@ -392,12 +392,9 @@ namespace Evberen.IO
 		{
 			FileAttributes connectionAttributes = 0; 
 			
-			// The driver flags NotDirectory and NotAnswered map to Device and Directory
-			// respectively, exactly as written.
-			if ((flags & FileInformationFlags.NotDirectory) == FileInformationFlags.NotDirectory)
-				connectionAttributes |= FileAttributes.Device;
-			
-			if ((flags & FileInformationFlags.NotAnswered) == FileInformationFlags.NotAnswered)
+			// A folder or drive (the Directory bit of the driver flags) maps to Directory; a file
+			// keeps only the attributes below.
+			if ((flags & FileInformationFlags.Directory) == FileInformationFlags.Directory)
 				connectionAttributes |= FileAttributes.Directory;
 			
 			if ((attributes & FileInformationAttributes.Archive) == FileInformationAttributes.Archive) 
@@ -495,12 +492,11 @@ namespace Evberen.IO
 
 		
 		/// <summary>
-		/// The raw value is taken as .NET ticks with no conversion. Negative or out-of-range values
-		/// make the DateTime constructor throw.
+		/// The controller counts seconds since 1970-01-01 UTC; the result is in local time.
 		/// </summary>
 		private DateTime ConvertVxWorksToWindowsTimeFormat(long time)
 		{
-			return new DateTime(time);
+			return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(time).ToLocalTime();
 		}
 
 		private void OnMakeDirectoryFinished(object sender,
