@@ -58,6 +58,24 @@ namespace Evberen.Tests.Com
 		}
 
 		[Fact]
+		public void ConnectsWithTheGatewayParametersOfABase64()
+		{
+			Assert.True(driver.GetDialogParameters().SetTcpIpConnection("127.0.0.1", ""));
+			string base64 = driver.GetCommunicationParametersAsBase64();
+			// A new driver has no connection parameters but those of the base64.
+			ComFactory.Instance.DeInit();
+			IComDriver gateway = ComFactory.Instance.Create("pdali");
+
+			Assert.True(gateway.SetCommunicationParametersFromBase64(base64));
+			bool? connected = null;
+			gateway.ConnectStartFinishedEvent += (sender, success, error) => connected = success;
+			Assert.True(gateway.ConnectStart());
+			WaitFor(() => connected.HasValue);
+			Assert.True(connected.Value);
+			Assert.Equal("127.0.0.1", gateway.GetCommunicationParametersInstanceName());
+		}
+
+		[Fact]
 		public void ConnectAndReadDirectoryWithMask()
 		{
 			Directory.CreateDirectory(Path.Combine(folder, "ide0", "Data"));

@@ -32,5 +32,30 @@ namespace Evberen.Tests.IO
 				Directory.Delete(controller, true);
 			}
 		}
+
+		[Fact]
+		public void ListsTheControllerFolderWithFilesFoldersAndTheirDates()
+		{
+			string controller = ControllerFolder.Create();
+			try
+			{
+				string path = null;
+				ConnectionBase connection = ConnectionManager.Instance.ConnectOrReconnectConnection("com://\\\\127.0.0.1\\ide0:\\boot.ini", ref path);
+
+				Evberen.IO.FileSystemInfo[] entries = connection.GetFileSystemInfos("ide0:\\", "*");
+
+				Evberen.IO.FileSystemInfo logs = Array.Find(entries, entry => entry.Name == "Logs");
+				Evberen.IO.FileSystemInfo boot = Array.Find(entries, entry => entry.Name == "boot.ini");
+				Assert.Equal(FileAttributes.Directory, logs.Attributes & (FileAttributes.Directory | FileAttributes.Device));
+				Assert.Equal((FileAttributes)0, boot.Attributes & (FileAttributes.Directory | FileAttributes.Device));
+				Assert.True(Math.Abs((File.GetLastWriteTime(Path.Combine(controller, "ide0", "boot.ini")) - boot.LastWriteTime).TotalSeconds) < 1);
+			}
+			finally
+			{
+				ConnectionManager.Instance.ClearConnections();
+				ComFactory.Instance.DeInit();
+				Directory.Delete(controller, true);
+			}
+		}
 	}
 }

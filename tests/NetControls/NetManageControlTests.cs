@@ -168,6 +168,42 @@ namespace Evberen.Tests.NetControls
 		}
 
 		[Fact]
+		public void EditedCommunicationIsReportedByTheNextRefresh()
+		{
+			InstallSettings();
+			string macAddress = "00:80:F4:" + new Random().Next(0x1000000).ToString("X6").Insert(4, ":").Insert(2, ":");
+			Process controller = StartController(macAddress, "127.0.0.9");
+			try
+			{
+				using (CoreEntry server = new CoreEntry(true))
+				{
+					server.StartListening();
+					try
+					{
+						Assert.True(server.EditCommunication(macAddress, "User", "Password", "127.0.0.10", 1, "255.0.0.0", 1, "127.0.0.1", 1, "C600_2", 1));
+						server.RefreshCommunication();
+						Pump(delegate { return server.ControllersDataArchive.GetControllerData(macAddress) != null; });
+
+						Evberen.Netmanage.Core.Controller.Controller edited = new Evberen.Netmanage.Core.Controller.Controller(server.ControllersDataArchive.GetControllerData(macAddress));
+						Assert.Equal("127.0.0.10", edited["IP_Address"]);
+						Assert.Equal("255.0.0.0", edited["IP_SubNetMask"]);
+						Assert.Equal("C600_2", edited["NetbiosName"]);
+					}
+					finally
+					{
+						server.StopListening();
+						server.ControllersDataArchive.RemoveController(macAddress);
+					}
+				}
+			}
+			finally
+			{
+				controller.Kill();
+				controller.WaitForExit();
+			}
+		}
+
+		[Fact]
 		public void FavoriteFilterComesBackThroughXml()
 		{
 			XmlDocument document = new XmlDocument();

@@ -44,6 +44,12 @@ namespace Evberen.Tests.PDInfo
 		}
 
 		[Fact]
+		public void UnknownLanguageEndsWithMinusOne()
+		{
+			Assert.Equal(-1, RunMain("-language", "xx", "-help"));
+		}
+
+		[Fact]
 		public void SaveReadsTheControllerIntoTheFileWithoutWindow()
 		{
 			CommandLine.Instance.baseCommand.SubCommands.Clear();

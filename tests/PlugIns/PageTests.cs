@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Evberen.Controls.Elements.TreeListView;
+using PDI_ApplicationData;
 using PDI_UserData;
 using PDI_View;
 using Xunit;
@@ -55,6 +56,37 @@ namespace Evberen.Tests.PlugIns
 			Manager.Instance.Data.Load(file);
 
 			Assert.Equal("Line 7", Manager.Instance.Data.GetUserInfo().SelectSingleNode("machinename").InnerText);
+		}
+
+		[Fact]
+		public void ASortedGenericViewKeepsEachGroupHeaderOnTop()
+		{
+			XmlDocument data = new XmlDocument();
+			data.LoadXml("<application_data><datasections><datasection name=\"default\">" +
+				"<a><item name=\"Delta\" /><item name=\"Alpha\" /><item name=\"Charlie\" /></a><b><item name=\"Echo\" /><item name=\"Bravo\" /></b>" +
+				"</datasection></datasections></application_data>");
+			Manager.Instance.Data.SetApplicationData(data.DocumentElement);
+			XmlDocument view = new XmlDocument();
+			view.LoadXml("<view name=\"axes\" showtype=\"generic\" title=\"Axes\" sortorder=\"ascending\" sortcolumn=\"0\">" +
+				"<columns><column coltext=\"Name\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths>" +
+				"<xpath grouptext=\"Group A\" groupsortorder=\"ascending\" groupsortcolumn=\"0\">a/item</xpath>" +
+				"<xpath grouptext=\"Group B\" groupsortorder=\"ascending\" groupsortcolumn=\"0\">b/item</xpath></xpaths></view>");
+
+			using (Form form = new Form())
+			{
+				CtrlGenericView page = CtrlGenericView.CreateView(view);
+				form.Controls.Add(page);
+				form.Show();
+				// The second refresh fills the list with the sorter of the first in place.
+				page.DataChanged();
+				page.DataChanged();
+
+				ListView list = page.List;
+				string[] rows = new string[list.Items.Count];
+				for (int i = 0; i < rows.Length; i++)
+					rows[i] = list.Items[i].Text;
+				Assert.Equal(new string[] { "Group A", "Alpha", "Charlie", "Delta", "Group B", "Bravo", "Echo" }, rows);
+			}
 		}
 	}
 }

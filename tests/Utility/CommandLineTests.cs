@@ -10,19 +10,27 @@ namespace Evberen.Tests.Utility
 		class Command : IBatchCommand
 		{
 			string name;
+			string[] argumentNames = { "file", "port" };
 			public string[] Arguments;
+			public bool Executed;
 
 			public Command(string name)
 			{
 				this.name = name;
 			}
 
+			public Command(string name, string[] argumentNames)
+			{
+				this.name = name;
+				this.argumentNames = argumentNames;
+			}
+
 			public string Name { get { return name; } }
 			public Guid Category { get { return Guid.Empty; } }
-			public string[] ArgumentNames { get { return new string[] { "file", "port" }; } }
+			public string[] ArgumentNames { get { return argumentNames; } }
 			public string Description { get { return "test"; } }
 			public string CommandLineDescription { get { return "-" + name + " -file name -port number"; } }
-			public void Execute(string[] args) { Arguments = args; }
+			public void Execute(string[] args) { Arguments = args; Executed = true; }
 		}
 
 		[Fact]
@@ -38,6 +46,21 @@ namespace Evberen.Tests.Utility
 
 			Assert.Null(open.Arguments);
 			Assert.Equal(new string[] { null, "502" }, connect.Arguments);
+		}
+
+		[Fact]
+		public void ACommandWithoutArgumentListRunsWithNone()
+		{
+			Command open = new Command("open");
+			Command status = new Command("status", null);
+			CommandLineManager manager = new CommandLineManager(new CommandLineParser(new string[] { "-status" }));
+			manager.AddCommand(open);
+			manager.AddCommand(status);
+
+			manager.Execute();
+
+			Assert.True(status.Executed);
+			Assert.Null(status.Arguments);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using Evberen.Utility.Misc;
 using Evberen.Utility.Settings;
 using Xunit;
 
@@ -20,6 +21,21 @@ namespace Evberen.Tests.Utility
 			Assert.Equal(42, settings.Get("group", "number", 0));
 			Assert.Equal("default", settings.Get("group", "missing", "default"));
 			File.Delete(SettingsManager.UserFile.Path);
+		}
+
+		[Fact]
+		public void SettingsOfAGivenNameAndVersionAreSavedAndLoadedInTheirFiles()
+		{
+			SettingsManager.ApplicationName = "EvberenTestsUtility";
+			SettingsManager.UserFile.Set("group", "text", "saved");
+			SettingsManager.SaveAll("EvberenTestsUtilityOther", "1.0");
+			SettingsManager.UserFile.Set("group", "text", "changed");
+
+			SettingsManager.LoadAll("EvberenTestsUtilityOther", "1.0");
+
+			Assert.Equal("saved", SettingsManager.UserFile.Get("group", "text", "default"));
+			Directory.Delete(Path.Combine(EvberenPreferences.EvberenUserApplicationDataPath, "EvberenTestsUtilityOther"), true);
+			Directory.Delete(Path.Combine(EvberenPreferences.EvberenAllUsersApplicationDataPath, "EvberenTestsUtilityOther"), true);
 		}
 	}
 }
