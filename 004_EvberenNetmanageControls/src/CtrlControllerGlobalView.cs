@@ -1693,7 +1693,7 @@ namespace Evberen.Netmanage.Controls {
         // order and shows header image 0 for it, and image 1 for the other order.
         SortDirections direction = list.Columns[columnIndex].LastSortState;
         if(direction == SortDirections.None) {
-          direction = SortDirections.SortAscending;
+          direction = SortDirections.Ascending;
         } else {
           direction = SortDirections.None;
         }

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Evberen.Utility.Logger;
 using System.ComponentModel;
 using Evberen.Utility.MultiLanguage;
+using Evberen.Utility.Helper;
 using System.Collections;
 namespace Evberen.Firmware.Core
 {

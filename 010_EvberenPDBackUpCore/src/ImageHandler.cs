@@ -411,7 +411,8 @@ namespace Evberen.PDBackUp.Core
         throw new ImageException(errorMessage);
       }
 
-      DirectoryInfo dir = new DirectoryInfo(ImageDirectory + "\\");
+      // The space before the backslash is part of the path string passed to DirectoryInfo.
+      DirectoryInfo dir = new DirectoryInfo(ImageDirectory + " \\");
       FileInfo[] files = GetAllFiles(dir);
 
       long totalFileSize = GetTotalFileSize(files);

@@ -20,6 +20,7 @@ using Evberen.Utility.Help;
 using Evberen.Utility.Logger;
 using Evberen.Utility.MultiLanguage;
 using Evberen.Utility.Printing;
+using Evberen.Utility.UpdateData;
 using PD_Info.Commandline;
 using PD_Info.Ctrl;
 using PDInfoGUIServices.Communication;

@@ -13,8 +13,7 @@ namespace GlacialComponents.Controls
 
 	public enum CompareDirection
 	{
-		LeftToRight,
-		RightToLeft
+		LeftToRight
 	}
 
 	public enum SortTypes
@@ -32,7 +31,6 @@ namespace GlacialComponents.Controls
 	{
 		header,
 		client,
-		nonclient,
 		Items = client
 	}
 

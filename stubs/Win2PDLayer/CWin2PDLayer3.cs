@@ -67,7 +67,6 @@ public unsafe class CWin2PDLayer3
 	private volatile bool connecting;
 	private string folder;
 	private uint progressFileSize = 1;
-	private uint gatewayTimeout;
 	private byte[] anyServiceResult = new byte[0];
 	private readonly List<IntPtr> results = new List<IntPtr>();
 	private readonly Dictionary<uint, byte> markers = new Dictionary<uint, byte>();
@@ -134,9 +133,9 @@ public unsafe class CWin2PDLayer3
 		return communicationParameters;
 	}
 
+	// The simulated controller answers at once; there is no gateway wait to limit.
 	public void GClientSetTimeout(uint ms)
 	{
-		gatewayTimeout = ms;
 	}
 
 	public string GetFWVersion()

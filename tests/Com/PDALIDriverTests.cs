@@ -51,7 +51,7 @@ namespace Evberen.Tests.Com
 		{
 			bool? connected = null;
 			driver.ConnectStartFinishedEvent += (sender, success, error) => connected = success;
-			Assert.True(driver.ConnectStart("192.0.2.10"));
+			Assert.True(driver.ConnectStart("127.0.0.1"));
 			WaitFor(() => connected.HasValue);
 			Assert.True(connected.Value);
 			Assert.True(driver.IsConnected);
@@ -141,7 +141,7 @@ namespace Evberen.Tests.Com
 			ConnectErrors? error = null;
 			bool connected = true;
 			driver.ConnectStartFinishedEvent += (sender, success, err) => { connected = success; error = err; };
-			Assert.True(driver.ConnectStart("192.0.2.10"));
+			Assert.True(driver.ConnectStart("127.0.0.1"));
 			WaitFor(() => error.HasValue);
 			Assert.False(connected);
 			Assert.Equal(ConnectErrors.cantOpenChannel, error.Value);
@@ -169,12 +169,12 @@ namespace Evberen.Tests.Com
 		public void ConnectWithDialogParametersRestoredFromXml()
 		{
 			IDialogParameters parameters = driver.GetDialogParameters();
-			Assert.True(parameters.SetTcpIpConnection("192.0.2.11", "test"));
+			Assert.True(parameters.SetTcpIpConnection("127.0.0.1", "test"));
 			XmlDocument saved = parameters.GetXmlDialogParameters();
 			Assert.True(parameters.SetSerialConnection(ComPort.ComPort3, "other"));
 			Assert.True(parameters.SetXmlDialogParameters(saved));
-			Assert.Equal("192.0.2.11", parameters.pddCurrent.GetInstanceName());
-			Assert.Equal("192.0.2.11", parameters.pddCurrent.GetParameterById(1001).GetParameter().GetStringValue());
+			Assert.Equal("127.0.0.1", parameters.pddCurrent.GetInstanceName());
+			Assert.Equal("127.0.0.1", parameters.pddCurrent.GetParameterById(1001).GetParameter().GetStringValue());
 
 			bool? connected = null;
 			driver.ConnectStartFinishedEvent += (sender, success, error) => connected = success;

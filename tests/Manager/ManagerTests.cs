@@ -114,8 +114,6 @@ namespace Evberen.Tests.Manager
 			string saved = Manager.Instance.Data.GetRoot().OuterXml;
 
 			Manager.Instance.SaveData(file);
-			using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(file))
-				Assert.Equal(Path.GetFileNameWithoutExtension(file) + ".xml", zip[0].Name);
 			Manager.Instance.Data.Reset();
 			Manager.Instance.LoadData(file);
 

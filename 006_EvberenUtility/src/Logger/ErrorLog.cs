@@ -15,7 +15,7 @@ namespace Evberen.Utility.Logger
 		/// <summary>
 		/// The log file
 		/// </summary>
-		public static string Filename
+		private static string Filename
 		{
 			get { return EvberenPreferences.EvberenUserApplicationDataPath + "\\" + System.Diagnostics.Process.GetCurrentProcess().ProcessName + ".ErrorLog.txt"; }
 		}

@@ -8,11 +8,8 @@ namespace Evberen.Controls.Forms
 	/// </summary>
 	public class EvberenSystemMenu : ContextMenu
 	{
-		private Form form;
-
 		public EvberenSystemMenu(Form form)
 		{
-			this.form = form;
 			if (form.ContextMenu == null)
 				form.ContextMenu = this;
 		}

@@ -7,11 +7,8 @@ namespace Evberen.Controls.Forms
 	/// </summary>
 	public class EvberenSystemMenuItem : MenuItem
 	{
-		private EvberenSystemMenu systemMenu;
-
 		public EvberenSystemMenuItem(string text, EvberenSystemMenu systemMenu) : base(text)
 		{
-			this.systemMenu = systemMenu;
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace PD_Info.Commandline
 			else if (save.HasSubCommand("com"))
 				manager.ConnectStart((string) save.GetSubCommand("com").Parameters["com"] == "2" ? ComPort.ComPort2 : ComPort.ComPort1);
 			else if (save.HasSubCommand("modem"))
-				manager.ConnectStart(Manager.MODEM_IP);
+				manager.ConnectStart("203.0.113.100");	// the modem address of the connect page (CtrlConnect)
 			else
 			{
 				manager.SetComParFromBase64((string) save.GetSubCommand("gateway").Parameters["base64"]);

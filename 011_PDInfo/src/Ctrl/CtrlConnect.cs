@@ -9,6 +9,8 @@ using Evberen.Controls;
 using Evberen.Com;
 using Evberen.Utility;
 using Evberen.Utility.MultiLanguage;
+using Evberen.Utility.Design.Designable;
+using Evberen.Utility.Render;
 using Evberen.Utility.Events;
 using Evberen.Utility.Help;
 using Evberen.Utility.Printing;
@@ -423,9 +425,9 @@ namespace PD_Info.Ctrl
                switch (comType)
                 {
                     case EvberenControls.PLCConnect.CommunicationType.Modem:
-                        s += "Modem " + Manager.MODEM_IP;
+                        s += "Modem " + "203.0.113.100";
                         DisplayConnecting(true);
-                        Manager.Instance.ConnectStart(Manager.MODEM_IP);
+                        Manager.Instance.ConnectStart("203.0.113.100");
                         // For a modem no target is recorded, so RefreshData and PreparePrint only
                         // see the type.
                         SetConDataInXML(MODEMTYPE, "");

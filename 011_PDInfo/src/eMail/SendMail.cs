@@ -4,8 +4,10 @@ using System.Windows.Forms;
 using System.Threading;
 
 using Evberen.Utility;
+using Evberen.Utility.Crypt;
 using Evberen.Utility.Events;
 using Evberen.Utility.MultiLanguage;
+using Evberen.Utility.Auth;
 using Evberen.Utility.Mail;
 using Evberen.Utility.Settings;
 

@@ -7,16 +7,8 @@ namespace Evberen.IO
 	/// </summary>
 	public class ItemTransferedBytesEventArgs : EventArgs
 	{
-		long transferedBytes;
-
 		public ItemTransferedBytesEventArgs(long transferedBytes)
 		{
-			this.transferedBytes = transferedBytes;
-		}
-
-		public long TransferedBytes
-		{
-			get {return transferedBytes;}
 		}
 	}
 }

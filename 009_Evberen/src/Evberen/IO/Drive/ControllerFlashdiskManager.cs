@@ -1,5 +1,8 @@
 using System;
 using static Evberen.Utility.Defines.Hardware;
+using Evberen.Utility.Text;
+using Evberen.Utility.Shell;
+using Evberen.Utility.Sys;
 
 namespace Evberen.IO.Drive
 {
