@@ -116,6 +116,9 @@ namespace PDI_ApplicationData
 						// Any exception stops the loop, so the views already added stay and the
 						// rest are not built.
 						control.AutosizeLastColumn = true;
+						// A view does not fill itself (see CtrlGenericView.XmlDescription): it is
+						// filled here from the application data it is built for.
+						control.DataChanged();
 					}
 				}
 			}

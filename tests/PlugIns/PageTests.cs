@@ -6,6 +6,7 @@ using Evberen.Controls.Elements.TreeListView;
 using PDI_ApplicationData;
 using PDI_UserData;
 using PDI_View;
+using PDInfoPlugInBase;
 using Xunit;
 
 namespace Evberen.Tests.PlugIns
@@ -86,6 +87,24 @@ namespace Evberen.Tests.PlugIns
 				for (int i = 0; i < rows.Length; i++)
 					rows[i] = list.Items[i].Text;
 				Assert.Equal(new string[] { "Group A", "Alpha", "Charlie", "Delta", "Group B", "Bravo", "Echo" }, rows);
+			}
+		}
+
+		[Fact]
+		public void AnApplicationDataPageListsItsRows()
+		{
+			XmlDocument data = new XmlDocument();
+			data.LoadXml("<application_data><plugins><plugin><button text=\"Line data\" /><pages><page viewname=\"axes\"><button text=\"Axes\" /></page></pages>" +
+				"<views><view name=\"axes\" showtype=\"generic\" title=\"Axes\"><columns><column coltext=\"Axis\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths><xpath>axis</xpath></xpaths></view></views></plugin></plugins>" +
+				"<datasections><datasection name=\"default\"><axis name=\"Gripper X\" /></datasection></datasections></application_data>");
+			Manager.Instance.Data.SetApplicationData(data.DocumentElement);
+
+			PlugInEntryDescription entry = (PlugInEntryDescription)new PDI_ApplicationData.PlugInConfig().GetPlugInEntries()[0];
+			using (Control general = (Control)entry.plugincontrol)
+			{
+				ListView list = ((CtrlGenericView)general.Controls[0]).List;
+				Assert.Equal("Axis", list.Columns[0].Text);
+				Assert.Equal("Gripper X", list.Items[0].Text);
 			}
 		}
 	}
