@@ -23,13 +23,18 @@ namespace Evberen.Tests.Com
 		public PDALIDriverTests()
 		{
 			// A driver left by an earlier test answers on that test's thread.
-			ComFactory.Instance.DeInit();
-			driver = ComFactory.Instance.Create("pdali");
+			driver = NewDriver();
+		}
+
+		private static IComDriver NewDriver()
+		{
+			ControllerFolder.ReleaseDriver();
+			return ComFactory.Instance.Create("pdali");
 		}
 
 		public void Dispose()
 		{
-			ComFactory.Instance.DeInit();
+			ControllerFolder.ReleaseDriver();
 			Directory.Delete(folder, true);
 		}
 
@@ -63,8 +68,7 @@ namespace Evberen.Tests.Com
 			Assert.True(driver.GetDialogParameters().SetTcpIpConnection("127.0.0.1", ""));
 			string base64 = driver.GetCommunicationParametersAsBase64();
 			// A new driver has no connection parameters but those of the base64.
-			ComFactory.Instance.DeInit();
-			IComDriver gateway = ComFactory.Instance.Create("pdali");
+			IComDriver gateway = NewDriver();
 
 			Assert.True(gateway.SetCommunicationParametersFromBase64(base64));
 			bool? connected = null;

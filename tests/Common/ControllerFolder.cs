@@ -12,6 +12,18 @@ namespace Evberen.Tests.Common
 		public const string Setting = "EVBEREN_CONTROLLER_DIR";
 
 		/// <summary>
+		/// Releases the controller driver, as the program does at its end, and finalizes the
+		/// released factory now: a factory's finalizer releases the driver whenever another
+		/// factory is registered, which would end the driver of a later test.
+		/// </summary>
+		public static void ReleaseDriver()
+		{
+			Evberen.Com.ComFactory.Instance.DeInit();
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+		}
+
+		/// <summary>
 		/// Creates the folder in a new temp directory, sets the variable and returns the path.
 		/// </summary>
 		public static string Create()

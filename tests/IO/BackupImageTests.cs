@@ -38,7 +38,7 @@ namespace Evberen.Tests.IO
 			finally
 			{
 				handler.Disconnect();
-				ComFactory.Instance.DeInit();
+				ControllerFolder.ReleaseDriver();
 				Directory.Delete(controller, true);
 			}
 		}

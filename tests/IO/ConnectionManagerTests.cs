@@ -28,7 +28,7 @@ namespace Evberen.Tests.IO
 			finally
 			{
 				ConnectionManager.Instance.ClearConnections();
-				ComFactory.Instance.DeInit();
+				ControllerFolder.ReleaseDriver();
 				Directory.Delete(controller, true);
 			}
 		}
@@ -53,7 +53,7 @@ namespace Evberen.Tests.IO
 			finally
 			{
 				ConnectionManager.Instance.ClearConnections();
-				ComFactory.Instance.DeInit();
+				ControllerFolder.ReleaseDriver();
 				Directory.Delete(controller, true);
 			}
 		}
