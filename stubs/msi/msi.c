@@ -10,9 +10,9 @@
  *   InstallLocation=...
  *   Publisher=...
  *
- * Without the setting or the file, no product is installed.
+ * Without the setting or the file, no product is installed. The list is read by the ini
+ * functions of the kernel32 stand-in (../kernel32/profile.c), which are built into libmsi.so too.
  */
-#include <ctype.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -24,15 +24,17 @@
 #define ERROR_NO_MORE_ITEMS 259
 #define ERROR_UNKNOWN_PRODUCT 1605
 #define ERROR_UNKNOWN_PROPERTY 1608
+#define LIST_SIZE 65536
 
-static char *trim(char *text)
+int GetPrivateProfileString(const char *lpAppName, const char *lpKeyName, const char *lpDefault,
+	char *lpReturnedString, int nSize, const char *lpFileName);
+int GetPrivateProfileSectionNamesA(char *lpszReturnBuffer, int nSize, const char *lpFileName);
+
+/* The product list file, or NULL without the setting. */
+static const char *product_list(void)
 {
-	char *end = text + strlen(text);
-	while (isspace((unsigned char)*text))
-		text++;
-	while (end > text && isspace((unsigned char)end[-1]))
-		*--end = 0;
-	return text;
+	const char *name = getenv("EVBEREN_MSI_PRODUCTS");
+	return name && *name ? name : NULL;
 }
 
 /* A product code is a GUID in braces: 38 characters. */
@@ -42,56 +44,30 @@ static int is_product_code(const char *code)
 }
 
 /*
- * Walks the product list: the index-th product (index >= 0), or the product with the code
- * (index < 0). Copies its code to code_out and, when property is given, its value to value_out.
- * Returns 1 when the product was found, and sets *has_value when the property was found too.
+ * The index-th product of the list (index >= 0), or the product with the code (code given), as
+ * the name of its section in codes; NULL when there is none.
  */
-static int find_product(int index, const char *code, const char *property, char *code_out, char *value_out, int *has_value)
+static const char *find_product(char *codes, int index, const char *code)
 {
-	const char *name = getenv("EVBEREN_MSI_PRODUCTS");
-	FILE *list = name && *name ? fopen(name, "r") : NULL;
-	char line[4096];
-	int current = -1, found = 0;
-	*has_value = 0;
-	if (!list)
-		return 0;
-	while (fgets(line, sizeof line, list))
-	{
-		char *text = trim(line), *equals;
-		if (*text == '[')
-		{
-			if (found)
-				break;
-			text[strcspn(text, "]")] = 0;
-			current++;
-			found = index >= 0 ? current == index : strcasecmp(text + 1, code) == 0;
-			if (found)
-				snprintf(code_out, 39, "%s", text + 1);
-		}
-		else if (found && property && (equals = strchr(text, '=')))
-		{
-			*equals = 0;
-			if (strcasecmp(trim(text), property) == 0)
-			{
-				snprintf(value_out, 4096, "%s", trim(equals + 1));
-				*has_value = 1;
-			}
-		}
-	}
-	fclose(list);
-	return found;
+	codes[0] = codes[1] = 0;
+	if (product_list())
+		GetPrivateProfileSectionNamesA(codes, LIST_SIZE, product_list());
+	for (char *current = codes; *current; current += strlen(current) + 1, index--)
+		if (code ? strcasecmp(current, code) == 0 : index == 0)
+			return current;
+	return NULL;
 }
 
 /* Writes the code of the iProductIndex-th product (38 characters and the terminator). */
 unsigned int MsiEnumProducts(unsigned int iProductIndex, char *lpProductBuf)
 {
-	char code[39], value[4096];
-	int has_value;
+	static char codes[LIST_SIZE];
+	const char *code;
 	if (!lpProductBuf)
 		return ERROR_INVALID_PARAMETER;
-	if (!find_product((int)iProductIndex, NULL, NULL, code, value, &has_value))
+	if (!(code = find_product(codes, (int)iProductIndex, NULL)))
 		return ERROR_NO_MORE_ITEMS;
-	memcpy(lpProductBuf, code, 39);
+	snprintf(lpProductBuf, 39, "%s", code);
 	return ERROR_SUCCESS;
 }
 
@@ -101,14 +77,17 @@ unsigned int MsiEnumProducts(unsigned int iProductIndex, char *lpProductBuf)
  */
 unsigned int MsiGetProductInfo(const char *szProduct, const char *szProperty, char *lpValueBuf, unsigned int *pcchValueBuf)
 {
-	char code[39], value[4096];
-	int has_value;
+	static char codes[LIST_SIZE];
+	/* the default of a property that the product does not have: no line of the list holds it */
+	const char *missing = "\x01";
+	char value[4096];
 	unsigned int size, length;
 	if (!is_product_code(szProduct) || !szProperty || (lpValueBuf && !pcchValueBuf))
 		return ERROR_INVALID_PARAMETER;
-	if (!find_product(-1, szProduct, szProperty, code, value, &has_value))
+	if (!find_product(codes, -1, szProduct))
 		return ERROR_UNKNOWN_PRODUCT;
-	if (!has_value)
+	GetPrivateProfileString(szProduct, szProperty, missing, value, sizeof value, product_list());
+	if (strcmp(value, missing) == 0)
 		return ERROR_UNKNOWN_PROPERTY;
 	length = strlen(value);
 	size = pcchValueBuf ? *pcchValueBuf : 0;
