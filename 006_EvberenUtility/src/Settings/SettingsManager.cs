@@ -85,16 +85,26 @@ namespace Evberen.Utility.Settings
         /// This updates every settings instance created so far. Instances created later get their
         /// paths when they are first accessed. Callers hold settingsManagerLock.
         /// </summary>
+        private static string UserFilePath(string applicationName, string version)
+        {
+            return EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version) + "\\User.Settings.xml";
+        }
+
+        private static string AllUsersFilePath(string applicationName, string version)
+        {
+            return EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version) + "\\Settings.xml";
+        }
+
         private static void SetPath(string applicationName, string version)
         {
             if (allUsersInstance != null)
             {
-                allUsersInstance.Path = EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version) + "\\Settings.xml";
+                allUsersInstance.Path = AllUsersFilePath(applicationName, version);
                 allUsersInstance.ApplicationName = applicationName;
             }
             if (userInstance != null)
             {
-                userInstance.Path = EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version) + "\\User.Settings.xml";
+                userInstance.Path = UserFilePath(applicationName, version);
                 userInstance.ApplicationName = applicationName;
             }
             if (allUsersRegistryInstance != null)
@@ -199,10 +209,9 @@ namespace Evberen.Utility.Settings
         }
         public static void SaveAll(string applicationName, string version)
         {
-            // This saves to the files of the given name and version, named as SetPath names them,
-            // instead of the configured Path.
-            UserFile.Save(EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version) + "\\User.Settings.xml");
-            AllUsersFile.Save(EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version) + "\\Settings.xml");
+            // This saves to the files of the given name and version instead of the configured Path.
+            UserFile.Save(UserFilePath(applicationName, version));
+            AllUsersFile.Save(AllUsersFilePath(applicationName, version));
         }
         public static void LoadAll()
         {
@@ -213,10 +222,10 @@ namespace Evberen.Utility.Settings
         }
         public static void LoadAll(string applicationName, string version)
         {
-            // Loads the files of the given name and version, named as SetPath names them; a file
-            // that does not exist yet is skipped.
-            string userPath = EvberenPreferences.GetEvberenUserApplicationDataPath(applicationName, version) + "\\User.Settings.xml";
-            string allUsersPath = EvberenPreferences.GetEvberenAllUsersApplicationDataPath(applicationName, version) + "\\Settings.xml";
+            // Loads the files of the given name and version; a file that does not exist yet is
+            // skipped.
+            string userPath = UserFilePath(applicationName, version);
+            string allUsersPath = AllUsersFilePath(applicationName, version);
             if (File.Exists(userPath)) UserFile.Load(userPath);
             if (File.Exists(allUsersPath)) AllUsersFile.Load(allUsersPath);
         }
