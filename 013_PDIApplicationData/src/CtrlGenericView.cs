@@ -798,6 +798,8 @@ namespace PDI_ApplicationData
 				font = new Font(ctrl2.Font.FontFamily, ctrl2.Font.Size, FontStyle.Regular);
 
 			ctrl2.Font = font;
+			// Mono draws no text in a label shorter than its font.
+			ctrl2.Height = Math.Max(ctrl2.Height, ((Label)ctrl2).PreferredHeight);
 			
 			//item font
 			item.Font = font;

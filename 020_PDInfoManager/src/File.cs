@@ -37,7 +37,7 @@ namespace PDInfoManager
 
 			nameOnly += ".xml";
 
-			int lastSlash = nameOnly.LastIndexOf(@"\");
+			int lastSlash = nameOnly.LastIndexOfAny(new char[] { '\\', '/' });
 			if (lastSlash != -1) nameOnly = nameOnly.Substring(lastSlash + 1);
 
 			ICSharpCode.SharpZipLib.Checksum.Crc32 crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();

@@ -2,7 +2,10 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using Evberen.Com;
+using Evberen.Tests.Common;
 using Evberen.Utility.Events;
 using Evberen.Utility.Printing;
 using PD_Info;
@@ -58,6 +61,57 @@ namespace Evberen.Tests.PDInfo
 		}
 
 		[Fact]
+		public void ConnectGatewayConnectsWithTheGivenParameters()
+		{
+			ControllerFolder.Create();
+			InProgramDomain(ConnectGateway);
+		}
+
+		static void ConnectGateway()
+		{
+			IComDriver driver = ComFactory.Instance.Create("pdali");
+			driver.GetDialogParameters().SetTcpIpConnection("127.0.0.1", "");
+			string base64 = driver.GetCommunicationParametersAsBase64();
+			// The last connection went to another TCP/IP address, which the connect page shows.
+			Evberen.Utility.Settings.SettingsManager.UserFile.Set("PLCConnect", "CommunicationType", "tcpip");
+			Evberen.Utility.Settings.SettingsManager.UserFile.Set("PLCConnect", "tcpiptarget", "198.51.100.77");
+			Command connect = new Command("connect");
+			Command gateway = new Command("gateway");
+			gateway.Parameters.Add("base64", base64);
+			connect.SubCommands.Add(gateway);
+			try
+			{
+				using (FrmPDInfo form = new FrmPDInfo("PacDrive Diagnostics"))
+				{
+					form.Show();
+					Application.DoEvents();
+					// The connect page with its address box active, as after a user typed in it.
+					EventManager.Instance.ShowPage("connect");
+					Application.DoEvents();
+					object page = EventManager.Instance.GetTopControl();
+					Control plcConnect = (Control) page.GetType().GetField("plcConnectControl1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+					Control address = plcConnect.Controls.Find("txtIPAddress", true)[0];
+					address.Select();
+					CommandLine.Instance.baseCommand.SubCommands.Add(connect);
+					EventManager.Instance.ShowPage("connect[action='connect_commandline']");
+					DateTime end = DateTime.Now.AddSeconds(20);
+					while (!PDInfoManager.Manager.Instance.IsConnected && DateTime.Now < end)
+					{
+						Application.DoEvents();
+						Thread.Sleep(10);
+					}
+					Assert.True(PDInfoManager.Manager.Instance.IsConnected);
+					Assert.Equal("127.0.0.1", PDInfoManager.Manager.Instance.GetComParInstanceName());
+					PDInfoManager.Manager.Instance.Disconnect();
+				}
+			}
+			finally
+			{
+				ControllerFolder.ReleaseDriver();
+			}
+		}
+
+		[Fact]
 		public void PlugInPagesAreOfferedForPrintWithTheirContent()
 		{
 			InProgramDomain(PrintViewPage);
@@ -78,8 +132,12 @@ namespace Evberen.Tests.PDInfo
 				Application.DoEvents();
 				IPrintPage view = null;
 				foreach (IPrintPage page in PrintManager.Instance.GetPrintablePages())
+				{
+					// Only named pages are offered; the Sercos page's inner view has no name.
+					Assert.False(string.IsNullOrEmpty(page.PrintPageName));
 					if (page is IEventPage && ((IEventPage) page).Pagename == "view")
 						view = page;
+				}
 				Assert.NotNull(view);
 
 				PrintManager.Instance.Print(new ArrayList(new object[] { view }), folder);

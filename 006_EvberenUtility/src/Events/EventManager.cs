@@ -73,7 +73,7 @@ namespace Evberen.Utility.Events
 		/// <summary>
 		/// Registers the page below parent (null: the root), together with the pages inside it.
 		/// A page registered before its parent is attached when the parent registers. A page
-		/// that can be printed is registered with the PrintManager as well.
+		/// that can be printed and has a print name is registered with the PrintManager as well.
 		/// </summary>
 		public void RegisterPage(IEventPage page, IEventPage parent)
 		{
@@ -83,7 +83,7 @@ namespace Evberen.Utility.Events
 				PageNode parentNode = parent == null ? root : GetNode(parent);
 				if (node.Parent != null)
 					node.Parent.SubNodes.Remove(node);
-				else if (page is IPrintPage)
+				else if (page is IPrintPage && !string.IsNullOrEmpty(((IPrintPage)page).PrintPageName))
 					PrintManager.Instance.Register((IPrintPage)page);
 				node.Parent = parentNode;
 				parentNode.SubNodes.Add(node);

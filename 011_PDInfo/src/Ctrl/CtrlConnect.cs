@@ -342,13 +342,16 @@ namespace PD_Info.Ctrl
                                 
                                 SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "CommunicationType", GATEWAYPARTYPE);
                                 SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "gatewaytarget", gatemanstream);
-                                PDInfoManager.Manager.Instance.SetComParFromBase64(gatemanstream);
                             }
 
                             // LoadLastSettings must run after the settings writes above; the
                             // connection type is then read back from the control, never from the
                             // command line directly.
                             LoadLastSettings();
+                            // The given gateway parameters go in after LoadLastSettings: its focus
+                            // change writes the stored IP address into the same parameters.
+                            if (con.HasSubCommand("gateway"))
+                                PDInfoManager.Manager.Instance.SetComParFromBase64((string)con.GetSubCommand("gateway").Parameters["base64"]);
                             comType = plcConnectControl1.CommunicationType;
                             Connect();
                         }

@@ -204,6 +204,9 @@ namespace PDI_SercosVisu
             this.ResumeLayout();
 
             this.Controls.Add(commandBarManager);
+            // In front of the drawing, which reaches below the bar's top; the zoom box stays on top.
+            commandBarManager.BringToFront();
+            cbZoomFactorSelect.BringToFront();
 
             InitZoomFactorComboBox();
         }
