@@ -107,5 +107,33 @@ namespace Evberen.Tests.PlugIns
 				Assert.Equal("Gripper X", list.Items[0].Text);
 			}
 		}
+
+		[Fact]
+		public void AViewFilledWhileHiddenPutsItsGroupRowOnItsRowWhenShown()
+		{
+			XmlDocument data = new XmlDocument();
+			data.LoadXml("<application_data><plugins><plugin><button text=\"Line data\" /><pages><page viewname=\"lots\"><button text=\"Lots\" /></page></pages>" +
+				"<views><view name=\"lots\" showtype=\"generic\" title=\"Lots\"><columns><column coltext=\"Lot\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths><xpath grouptext=\"Nordstahl\">lot</xpath></xpaths></view></views></plugin></plugins>" +
+				"<datasections><datasection name=\"default\"><lot name=\"L-100\" /></datasection></datasections></application_data>");
+			Manager.Instance.Data.SetApplicationData(data.DocumentElement);
+
+			using (Form form = new Form())
+			{
+				form.Show();
+				PlugInEntryDescription entry = (PlugInEntryDescription)new PDI_ApplicationData.PlugInConfig().GetPlugInEntries()[0];
+				Control general = (Control)entry.plugincontrol;
+				CtrlGenericView view = (CtrlGenericView)general.Controls[0];
+				// As EventManager does with the views of a page that are not shown: the view is
+				// hidden before its first paint, and shown later.
+				form.Controls.Add(general);
+				view.Visible = false;
+				Application.DoEvents();
+				view.Visible = true;
+				Application.DoEvents();
+
+				Evberen.Controls.Elements.ListView.ListView list = view.List;
+				Assert.Equal(list.Items[0].Bounds.Top, list.GetEmbeddedControl(0, 0).Top);
+			}
+		}
 	}
 }

@@ -341,6 +341,17 @@ namespace Evberen.Controls.Elements.ListView
 		}
 
 		/// <summary>
+		/// A list filled while hidden gets no paint of its own under Mono when it is shown, so it
+		/// asks for one to place its embedded controls.
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			if (Visible)
+				Invalidate();
+		}
+
+		/// <summary>
 		/// Liefert oder Setzt, ob die Breite des eingebetteten Controls auf die Breite aller angezeigten
 		/// Spalten beschränkt wird
 		/// </summary>
