@@ -119,34 +119,63 @@ namespace Evberen.Tests.PDInfo
 
 		static void PrintViewPage()
 		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			PrintPage("view", folder);
+			string html = File.ReadAllText(Path.Combine(folder, "index.html"));
+			Directory.Delete(folder, true);
+			Assert.Contains("headline('View')", html);
+			Assert.Contains("PacDrive", html);
+			Assert.Contains("IecState", html);
+		}
+
+		[Fact]
+		public void TheSercosPageIsPrintedWithItsDrawing()
+		{
+			InProgramDomain(PrintSercosPage);
+		}
+
+		static void PrintSercosPage()
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			doc.LoadXml("<sercosconfiginfo><SERCOS_CONFIG_INFO_VERSION1><SCI><SCI_ENTRY LogAdr=\"0x02010001\" DeviceType=\"1\" Address=\"1\" PhysicalPosition=\"0\" ControllerType=\"MC-4\" MotorType=\"\" /></SCI></SERCOS_CONFIG_INFO_VERSION1></sercosconfiginfo>");
+			PDInfoManager.Manager.Instance.Data.SetSercosConfigInfo(doc.DocumentElement);
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			// A folder named with a backslash, as PrintManager names the one below the program.
+			PrintPage("sercosvisu", folder + "\\print");
+			string html = File.ReadAllText(Path.Combine(folder, "print", "index.html"));
+			bool drawing = File.Exists(Path.Combine(folder, "print", "SercosVisu.png"));
+			Directory.Delete(folder, true);
+			Assert.Contains("headline('Sercos')", html);
+			Assert.True(drawing);
+		}
+
+		/// <summary>
+		/// Prints the named page of the main form, with the object parameters of a controller.
+		/// </summary>
+		static void PrintPage(string pagename, string folder)
+		{
 			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 			doc.LoadXml("<objectpar><obj name=\"PacDrive\" id=\"02020000\" objectid=\"C400\" icon1=\"C400.ico\">" +
 				"<par pid=\"IecState\" logaddr=\"02020030\" datatype=\"USINT\" datatypesize=\"1\" fieldtype=\"DEC\" value=\"2\" /></obj></objectpar>");
 			PDInfoManager.Manager.Instance.Data.SetObjectPar(doc.DocumentElement);
 			// The plug-ins lie beside PD-Info.exe, not beside the test runner.
 			typeof(CtrlPlugIn).GetField("DLLPATHintern", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Path.GetDirectoryName(typeof(FrmPDInfo).Assembly.Location));
-			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 			using (FrmPDInfo form = new FrmPDInfo("PacDrive Diagnostics"))
 			{
 				form.Show();
 				Application.DoEvents();
-				IPrintPage view = null;
+				IPrintPage found = null;
 				foreach (IPrintPage page in PrintManager.Instance.GetPrintablePages())
 				{
 					// Only named pages are offered; the Sercos page's inner view has no name.
 					Assert.False(string.IsNullOrEmpty(page.PrintPageName));
-					if (page is IEventPage && ((IEventPage) page).Pagename == "view")
-						view = page;
+					if (page is IEventPage && ((IEventPage) page).Pagename == pagename)
+						found = page;
 				}
-				Assert.NotNull(view);
+				Assert.NotNull(found);
 
-				PrintManager.Instance.Print(new ArrayList(new object[] { view }), folder);
+				PrintManager.Instance.Print(new ArrayList(new object[] { found }), folder);
 			}
-			string html = File.ReadAllText(Path.Combine(folder, "index.html"));
-			Directory.Delete(folder, true);
-			Assert.Contains("headline('View')", html);
-			Assert.Contains("PacDrive", html);
-			Assert.Contains("IecState", html);
 		}
 
 		[Fact]

@@ -464,7 +464,8 @@ namespace PDI_SercosVisu
                 InitAndSetData();
                 Bitmap bmp = ctrlSercosVisu1.CanvasToImage();
                 string imageFilename = System.IO.Path.Combine(info.TempPath, "SercosVisu.png");
-                bmp.Save(imageFilename, System.Drawing.Imaging.ImageFormat.Png);
+                using (System.IO.Stream file = System.IO.File.Create(imageFilename))
+                    bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
 
                 info.Title = MultiLanguageManager.Instance.GetResourceString(this, "displayname");
                 // The file name here must match the one saved in info.TempPath above, since the
