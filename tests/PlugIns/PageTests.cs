@@ -59,14 +59,31 @@ namespace Evberen.Tests.PlugIns
 			Assert.Equal("Line 7", Manager.Instance.Data.GetUserInfo().SelectSingleNode("machinename").InnerText);
 		}
 
+		/// <summary>
+		/// Sets the application data: the given plug-ins and the default data section's content.
+		/// </summary>
+		private static void SetApplicationData(string plugins, string data)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<application_data>" + plugins + "<datasections><datasection name=\"default\">" + data + "</datasection></datasections></application_data>");
+			Manager.Instance.Data.SetApplicationData(doc.DocumentElement);
+		}
+
+		/// <summary>
+		/// Sets application data with one plug-in of one page, whose view has the given columns and
+		/// xpaths, and builds that plug-in's control as PD-Info does.
+		/// </summary>
+		private static Control ApplicationDataPage(string columnsAndXpaths, string data)
+		{
+			SetApplicationData("<plugins><plugin><button text=\"Line data\" /><pages><page viewname=\"main\"><button text=\"Main\" /></page></pages>" +
+				"<views><view name=\"main\" showtype=\"generic\" title=\"Main\">" + columnsAndXpaths + "</view></views></plugin></plugins>", data);
+			return (Control)((PlugInEntryDescription)new PDI_ApplicationData.PlugInConfig().GetPlugInEntries()[0]).plugincontrol;
+		}
+
 		[Fact]
 		public void ASortedGenericViewKeepsEachGroupHeaderOnTop()
 		{
-			XmlDocument data = new XmlDocument();
-			data.LoadXml("<application_data><datasections><datasection name=\"default\">" +
-				"<a><item name=\"Delta\" /><item name=\"Alpha\" /><item name=\"Charlie\" /></a><b><item name=\"Echo\" /><item name=\"Bravo\" /></b>" +
-				"</datasection></datasections></application_data>");
-			Manager.Instance.Data.SetApplicationData(data.DocumentElement);
+			SetApplicationData("", "<a><item name=\"Delta\" /><item name=\"Alpha\" /><item name=\"Charlie\" /></a><b><item name=\"Echo\" /><item name=\"Bravo\" /></b>");
 			XmlDocument view = new XmlDocument();
 			view.LoadXml("<view name=\"axes\" showtype=\"generic\" title=\"Axes\" sortorder=\"ascending\" sortcolumn=\"0\">" +
 				"<columns><column coltext=\"Name\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths>" +
@@ -93,14 +110,8 @@ namespace Evberen.Tests.PlugIns
 		[Fact]
 		public void AnApplicationDataPageListsItsRows()
 		{
-			XmlDocument data = new XmlDocument();
-			data.LoadXml("<application_data><plugins><plugin><button text=\"Line data\" /><pages><page viewname=\"axes\"><button text=\"Axes\" /></page></pages>" +
-				"<views><view name=\"axes\" showtype=\"generic\" title=\"Axes\"><columns><column coltext=\"Axis\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths><xpath>axis</xpath></xpaths></view></views></plugin></plugins>" +
-				"<datasections><datasection name=\"default\"><axis name=\"Gripper X\" /></datasection></datasections></application_data>");
-			Manager.Instance.Data.SetApplicationData(data.DocumentElement);
-
-			PlugInEntryDescription entry = (PlugInEntryDescription)new PDI_ApplicationData.PlugInConfig().GetPlugInEntries()[0];
-			using (Control general = (Control)entry.plugincontrol)
+			using (Control general = ApplicationDataPage("<columns><column coltext=\"Axis\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths><xpath>axis</xpath></xpaths>",
+				"<axis name=\"Gripper X\" />"))
 			{
 				ListView list = ((CtrlGenericView)general.Controls[0]).List;
 				Assert.Equal("Axis", list.Columns[0].Text);
@@ -111,17 +122,11 @@ namespace Evberen.Tests.PlugIns
 		[Fact]
 		public void AViewFilledWhileHiddenPutsItsGroupRowOnItsRowWhenShown()
 		{
-			XmlDocument data = new XmlDocument();
-			data.LoadXml("<application_data><plugins><plugin><button text=\"Line data\" /><pages><page viewname=\"lots\"><button text=\"Lots\" /></page></pages>" +
-				"<views><view name=\"lots\" showtype=\"generic\" title=\"Lots\"><columns><column coltext=\"Lot\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths><xpath grouptext=\"Nordstahl\">lot</xpath></xpaths></view></views></plugin></plugins>" +
-				"<datasections><datasection name=\"default\"><lot name=\"L-100\" /></datasection></datasections></application_data>");
-			Manager.Instance.Data.SetApplicationData(data.DocumentElement);
-
 			using (Form form = new Form())
 			{
 				form.Show();
-				PlugInEntryDescription entry = (PlugInEntryDescription)new PDI_ApplicationData.PlugInConfig().GetPlugInEntries()[0];
-				Control general = (Control)entry.plugincontrol;
+				Control general = ApplicationDataPage("<columns><column coltext=\"Lot\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths><xpath grouptext=\"Nordstahl\">lot</xpath></xpaths>",
+					"<lot name=\"L-100\" />");
 				CtrlGenericView view = (CtrlGenericView)general.Controls[0];
 				// As EventManager does with the views of a page that are not shown: the view is
 				// hidden before its first paint, and shown later.
