@@ -128,7 +128,7 @@ namespace Evberen.Com.PDALI
 
 			// Every appended name ends in ", ". Cutting the last two characters removes the final
 			// separator, so "FILE_FILE, " becomes "FILE_FILE".
-			return s.Substring(0, s.Length-2);
+			return s.Length >= 2 ? s.Substring(0, s.Length-2) : s;
 		}
 
 		/// <summary>
@@ -172,7 +172,7 @@ namespace Evberen.Com.PDALI
 				s += "FILE_ATTRIBUTE_ENCRYPTED, ";
 
 			// The trailing ", " of the last name is removed here, as in the flags helper.
-			return s.Substring(0, s.Length-2);
+			return s.Length >= 2 ? s.Substring(0, s.Length-2) : s;
 		}
 		#endregion
 	}
