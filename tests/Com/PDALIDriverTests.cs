@@ -102,6 +102,28 @@ namespace Evberen.Tests.Com
 		}
 
 		[Fact]
+		public void OlderFirmwareListsTheFolderAndARefusedTransferDoneLeavesTheDriverFree()
+		{
+			Directory.CreateDirectory(Path.Combine(folder, "ide0", "Data"));
+			File.WriteAllText(Path.Combine(folder, "ide0", "Data", "a.txt"), "one");
+			File.WriteAllText(Path.Combine(folder, "ide0", "Data", "b.txt"), "three");
+			File.WriteAllText(Path.Combine(folder, "controller.ini"), "type=C400/VxWorks/5.4/32\nfirmware=V00.14.00\niec=stopped\n");
+			Connect();
+
+			// Firmware from 0.12.89 to 0.16.40 lists names only, for the folder with its own mask.
+			IDirectoryInformation listing = null;
+			driver.ReadDirectoryInfoFinishedEvent += (sender, success, error, info) => listing = info;
+			Assert.True(driver.ReadDirectoryInfoStart("IDE0:\\Data", "*.txt"));
+			WaitFor(() => listing != null);
+			Assert.Equal(2, listing.Count);
+
+			// Firmware below 0.12.0 has no transfer-done service.
+			File.WriteAllText(Path.Combine(folder, "controller.ini"), "type=C400/VxWorks/5.4/32\nfirmware=V00.11.00\niec=stopped\n");
+			Assert.False(driver.TransferFileDoneStart("default.prg"));
+			Assert.True(driver.ReadDirectoryInfoStart("IDE0:\\Data", "*.txt"));
+		}
+
+		[Fact]
 		public void TransferFileToPCAndToControllerKeepsTheBytes()
 		{
 			byte[] content = new byte[40000];

@@ -753,6 +753,14 @@ namespace Evberen.Com.PDALI
 					}
 				}
 			}
+			else
+			{
+				activeCom = CommunicationType.NoCom;
+				transferFileToPCLocalPath = null;
+				transferFileToPCPathWithDevice = null;
+				TriggerTransferFileToPCFinished(false, Errors.TransferFileToPCCantGetFileInformation, null);
+				return false;
+			}
 			return true;
 		}
 
@@ -879,7 +887,7 @@ namespace Evberen.Com.PDALI
 			int patch = 0;
 			if (DecodePacDriveFirmwareVersion(fwVersion, ref major, ref minor, ref patch))
 			{
-        // Firmware below 0.12.0 gets a failure event, but activeCom is not reset on this path.
+        // Firmware below 0.12.0 gets a failure event, and activeCom is reset on this path.
         if (ComparePacDriveFirmwareVersion(major, minor, patch, 0, 12, 0) >= 0)
         {
           if (pdali.TransferFileDoneStart(filename) != 0)
@@ -890,10 +898,13 @@ namespace Evberen.Com.PDALI
           }
           return true;
         }
+        activeCom = CommunicationType.NoCom;
         TriggerTransferFileDoneFinished(false, Errors.TransferFileDone);
         return false;
       }
-      return true;
+      activeCom = CommunicationType.NoCom;
+      TriggerTransferFileDoneFinished(false, Errors.TransferFileDone);
+      return false;
 		}
 
 		[field: NonSerialized]
@@ -1477,6 +1488,13 @@ namespace Evberen.Com.PDALI
 					infoFileName = "";
 				}
 			}
+			else
+			{
+				activeCom = CommunicationType.NoCom;
+				infoFileName = "";
+				TriggerReadFileInfoFinished(false, Errors.CouldntStartCommunication, null);
+				return false;
+			}
 			return true;
 		}
 
@@ -1692,12 +1710,13 @@ namespace Evberen.Com.PDALI
 					// so that OnGetDirFinished can prefix each returned name with the device.
 					getDirDevice = GetDevice(pathWithDevice); 
 					str = AddOrCheckIDE(pathWithDevice);
-					str += "*.*"; // get directory listing of all files
+					str += str.EndsWith("\\") ? "*.*" : "\\*.*"; // get directory listing of all files
 					if (pdali.GetDirStart(str) != 0)
 					{
 						activeCom = CommunicationType.NoCom;
 						readDirectoryRegex = null;
 						TriggerReadDirectoryInfoFinished(false, Errors.CouldntStartCommunication, null);
+						return false;
 					}
 				}
 				else 
@@ -2169,7 +2188,7 @@ namespace Evberen.Com.PDALI
       }
 			if (activeCom != CommunicationType.NoCom)
 			{
-				return true;
+				return false;
 			}		
 			activeCom = CommunicationType.RemoveDirectory;
 

@@ -359,7 +359,8 @@ namespace Evberen.IO
 			if (ComConnection.IsRoot(path))
 				return;
 			
-			driver.RemoveDirectoryStart(path);
+			if (!driver.RemoveDirectoryStart(path))
+				throw new Exception("Error while deleting directory '" + path + "' is beeing started.");
 
 			PleaseWait();
 
