@@ -84,7 +84,8 @@ namespace Evberen.Com.PDALI
 
 			XmlNode dataParameter = data.SelectSingleNode("Parameter");
 
-			((Parameter)evberenParameterDesc.GetParameter()).Import(dataParameter, evberenPaymentType);
+			if(evberenParameterDesc.GetParameter() != null)
+				((Parameter)evberenParameterDesc.GetParameter()).Import(dataParameter, evberenPaymentType);
 		}
 		
 		/// <summary>
@@ -104,7 +105,8 @@ namespace Evberen.Com.PDALI
 			
 			XmlNode dataParameter = data.AppendChild(data.OwnerDocument.CreateElement("Parameter"));
 
-			((Parameter)GetParameter()).Export(dataParameter, GetParameterType());
+			if(GetParameter() != null)
+				((Parameter)GetParameter()).Export(dataParameter, GetParameterType());
 		}
 
 
