@@ -17,7 +17,7 @@ namespace Evberen.Com.PDALI
 		{
 			this.evberenParameter = evberenParameter;
 		}
-        public ParameterSubRange(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt) 
+        public ParameterSubRange(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt) : this(new EvberenParameterSubRange())
 		{
             Import(data, pt);
 		}
