@@ -17,7 +17,7 @@ namespace Evberen.Com.PDALI
 		{
 			this.evberenParameter = evberenParameter;
 		}
-        public ParameterSubRangeReal(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt) 
+        public ParameterSubRangeReal(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt) : this(new EvberenParameterSubRangeReal())
 		{
             Import(data, pt);
 		}
