@@ -75,6 +75,7 @@ namespace Evberen.Com.Services
                 // even if the connect fails.
                 this.isActiveCommunication          = true;
                 this.isConnectedFinished            = false;
+                this.isFatalComError                = false;
 
                 if(this.driver.ConnectStart(port) == false)
                 {
