@@ -148,6 +148,8 @@ namespace Evberen.Com.PDALI
 			OnIECProgramStopFinished = null;
 			OnTransferFileDoneFinished = null;
 			OnAnyServiceFinished = null;
+			OnDeleteFileFinished = null;
+			OnReadFileDirFinished = null;
 		}
 
 		/// <summary>
