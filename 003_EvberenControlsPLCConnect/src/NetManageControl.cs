@@ -306,10 +306,10 @@ namespace Evberen.Controls.PLCConnect
 		{
 			get
 			{
-				// Before Init the view does not exist, so the getter reports true and ignores any
-				// value set earlier; the setter keeps the value for when the view is built.
+				// Before Init the view does not exist, so the getter reports the stored value;
+				// the setter keeps the value for when the view is built.
 				if(ctrlControllerGlobalView2 == null)
-					return true;
+					return toolTipIsDelayed;
 				return ctrlControllerGlobalView2.ToolTipIsDelayed;
 			}
 			set
@@ -328,7 +328,7 @@ namespace Evberen.Controls.PLCConnect
 			get
 			{
 				if (ctrlControllerGlobalView2 == null)
-					return true;
+					return showToolTips;
 				return ctrlControllerGlobalView2.ShowToolTips;
 			}
 			set
