@@ -235,8 +235,11 @@ namespace Evberen.Netmanage.Controls
         {
             if (disposing)
             {
-                // The list is saved on every disposal, whatever DialogResult was set.
-                SaveCurrentListToCurrentColumnset();
+                // The list is saved on disposal only when the dialog was accepted.
+                if (this.DialogResult == DialogResult.OK)
+                {
+                    SaveCurrentListToCurrentColumnset();
+                }
 
                 //--------------------
                 MultiLanguageManager.Instance.UnRegisterControl(this);
