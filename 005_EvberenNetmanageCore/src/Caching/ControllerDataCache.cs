@@ -12,6 +12,7 @@ namespace Evberen.Netmanage.Core.Caching
 
         private readonly string fileName;
         private IList<ControllerData> controllerDataCollection;
+        private readonly object syncRoot = new object();
 
         #endregion
 
@@ -44,7 +45,7 @@ namespace Evberen.Netmanage.Core.Caching
                 throw new ArgumentNullException( "controllerDataItem", "'controllerDataItem' cannot be null." );
             }
             string id = controllerDataItem.ID;
-            lock( this.controllerDataCollection )
+            lock( this.syncRoot )
             {
                 for( int i = 0; i < this.controllerDataCollection.Count; i++ )
                 {
@@ -65,7 +66,7 @@ namespace Evberen.Netmanage.Core.Caching
                 throw new ArgumentNullException( "controllerDataItem", "'controllerDataItem' cannot be null." );
             }
             string id = controllerDataItem.ID;
-            lock( this.controllerDataCollection )
+            lock( this.syncRoot )
             {
                 for( int i = 0; i < this.controllerDataCollection.Count; i++ )
                 {
@@ -80,7 +81,7 @@ namespace Evberen.Netmanage.Core.Caching
 
         public void Clear()
         {
-            lock( this.controllerDataCollection )
+            lock( this.syncRoot )
             {
                 this.controllerDataCollection.Clear();
             }
@@ -88,7 +89,7 @@ namespace Evberen.Netmanage.Core.Caching
 
         public void Save()
         {
-            lock( this.controllerDataCollection )
+            lock( this.syncRoot )
             {
                 string directoryName = Path.GetDirectoryName( this.fileName );
                 if( Directory.Exists( directoryName ) == false )
@@ -109,7 +110,7 @@ namespace Evberen.Netmanage.Core.Caching
 
         public void Load()
         {
-            lock( this.controllerDataCollection )
+            lock( this.syncRoot )
             {
                 if( File.Exists( this.fileName ) == false )
                 {
