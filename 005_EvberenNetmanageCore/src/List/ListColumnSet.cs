@@ -119,7 +119,7 @@ namespace Evberen.Netmanage.Core.List
 			this.listColumns.Clear();
 
 			this.Name = node.Attributes["name"].InnerText;
-			this.readOnly = XmlHelper.GetAttribute(node, "readonly", "false") == "true";
+			this.readOnly = String.Compare(XmlHelper.GetAttribute(node, "readonly", "false"), "true", true, System.Globalization.CultureInfo.InvariantCulture) == 0;
 
 			System.Xml.XmlNodeList listColumnNodes = node.SelectNodes("listcolumn");
 			foreach (System.Xml.XmlNode listColumnNode in listColumnNodes)
