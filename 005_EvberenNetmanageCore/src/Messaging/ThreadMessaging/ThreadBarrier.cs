@@ -19,15 +19,18 @@ namespace Evberen.Netmanage.Core.Messaging.ThreadMessaging
 		public void Barrier()
 		{
 			ManualResetEvent e;
+			ManualResetEvent[] round;
 
 			lock(this)
 			{
 				if (index == 0)
 				{
+					events = new ManualResetEvent[count];
 					for(int i = 0; i < count; i++)
-						events[i].Reset();
+						events[i] = new ManualResetEvent(false);
 				}
 
+				round = events;
 				e = events[index++];
 
 				if (index == count)
@@ -38,7 +41,7 @@ namespace Evberen.Netmanage.Core.Messaging.ThreadMessaging
 
 			e.Set();
 
-			WaitHandle.WaitAll(events);
+			WaitHandle.WaitAll(round);
 		}
 	}
 }
