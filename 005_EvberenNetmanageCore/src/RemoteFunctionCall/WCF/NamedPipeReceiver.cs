@@ -85,6 +85,10 @@ namespace Evberen.Netmanage.Core.RemoteFunctionCall.WCF
       {
         this.error = ex;
         this.isServiceRunning = false;
+        if (this.serviceHost != null)
+        {
+          this.serviceHost.Abort();
+        }
       }
 
       return this.isServiceRunning;
