@@ -71,7 +71,7 @@ namespace Evberen.Utility.Misc {
 			}
 
 			// Each '/'-separated part must match one consecutive argument, ignoring case.
-			string [] commands=command.Split('/');
+			string [] commands=command.TrimStart('/').Split('/');
 			
 			int commandsLength=commands.Length;
 			for (int i=0;i<arguments.Length;i++) {
