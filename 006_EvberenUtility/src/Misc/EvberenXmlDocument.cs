@@ -176,15 +176,15 @@ namespace Evberen.Utility.Misc {
 				throw new ArgumentNullException();
 			}
 			
-			EvberenXmlDocument newDoc=new EvberenXmlDocument();
-			((EvberenXmlDocument)newDoc).DocumentElement.InnerText=xmlDocument.DocumentElement.InnerText;
+			EvberenXmlDocument newDoc=new EvberenXmlDocument(rootNodeName);
+			((EvberenXmlDocument)newDoc).DocumentElement.InnerXml=xmlDocument.DocumentElement.InnerXml;
 			
 			
 			// Update header for Evberen.
-			if (newDoc.SelectSingleNode("properties")==null) {
+			if (newDoc.DocumentElement.SelectSingleNode("properties")==null) {
 				AddProperties(newDoc, DateTime.Now);
 			}
-			xmlDocument=newDoc;
+			xmlDocument.InnerXml=newDoc.InnerXml;
 		}
 		#endregion
 		#region public override void Load(string filename)
