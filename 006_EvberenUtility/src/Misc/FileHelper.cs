@@ -66,9 +66,9 @@ namespace Evberen.Utility.Misc {
 		public static string Load(string path) {
 			StreamReader reader=null;
 			try {
-				// Decodes with the system default code page unless the file begins with a byte
+				// Decodes as UTF-8, matching Save, unless the file begins with a byte
 				// order mark.
-				reader=new StreamReader(path,Encoding.Default);
+				reader=new StreamReader(path,Encoding.UTF8);
 				return reader.ReadToEnd();
 			} finally {
 				if (reader!=null) {
