@@ -408,7 +408,7 @@ namespace Evberen.Utility.Misc {
 			}
 
 			// get the amount of the current progress
-			lTemp=minProgress+currentPosition;
+			lTemp=currentPosition;
 			long ldata2=0;
 			// Whole windows only, e.g. 2500 ms with a 1000 ms window gives 2. Ten units then give
 			// a rate of 5.
@@ -509,8 +509,8 @@ namespace Evberen.Utility.Misc {
 		/// <param name="position">Position</param>
 		/// <returns>The indicator whether the current position was set.</returns>
 		public bool SetCurrentPosition(long position) {
-			// Accepts positions within minProgress..maxProgress, both ends included.
-			if (position<minProgress||position>maxProgress) {
+			// Accepts offsets within 0..(maxProgress-minProgress), both ends included.
+			if (position<0||position>maxProgress-minProgress) {
 				return false;
 			}
 			currentPosition=position;
