@@ -67,6 +67,9 @@ namespace Evberen.Utility.Misc {
         if (xPath.EndsWith("/")) {
           xPath = xPath.Remove(xPath.Length - 1, 1);
         }
+        if (xPath.StartsWith("/")) {
+          xPath = xPath.Remove(0, 1);
+        }
         string[] nodeNames = xPath.Split('/');
         for (int i = 0; i < nodeNames.Length; ++i) {
           sb.Append(nodeNames[i]); // 直接逐个添加节点
