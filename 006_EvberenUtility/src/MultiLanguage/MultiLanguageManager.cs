@@ -988,7 +988,7 @@ namespace Evberen.Utility.MultiLanguage
 			{
 				IMultiLanguageCommandBarControl mlmenu = (IMultiLanguageCommandBarControl) item;
 				url = mlmenu.Parent.GetType().Namespace + "." + mlmenu.Parent.Name
-					+ url;
+					+ "." + url;
 			}
 			else if (ctrl != null)
 			{
