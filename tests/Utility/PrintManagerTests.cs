@@ -46,6 +46,7 @@ namespace Evberen.Tests.Utility
 			manager.ApplicationTitle = "Test report";
 			manager.Register(second);
 			manager.Register(first);
+			manager.Register(new Page("Operator's page", 3));
 			string folder = Path.Combine(Path.GetTempPath(), "EvberenPrintTest" + System.Guid.NewGuid().ToString("N"));
 			try
 			{
@@ -54,6 +55,7 @@ namespace Evberen.Tests.Utility
 				string html = File.ReadAllText(Path.Combine(folder, "index.html"));
 				Assert.True(html.IndexOf("headline('First page')") < html.IndexOf("headline('Second page')"));
 				Assert.Contains("<p>content of Second page</p>", html);
+				Assert.Contains("headline('Operator\\'s page')", html);
 				Assert.Contains("<title>Test report</title>", html);
 				Assert.DoesNotContain("##placeholder#", html);
 				Assert.True(File.Exists(Path.Combine(folder, "images/format.css")));

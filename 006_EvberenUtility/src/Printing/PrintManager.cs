@@ -133,6 +133,7 @@ namespace Evberen.Utility.Printing
 			try
 			{
 				this.pages.Remove( page );
+				this.headerpages.Remove( page );
 				return true;
 			}
 			catch( Exception )
@@ -324,7 +325,7 @@ namespace Evberen.Utility.Printing
 					// which the template's script must define.
 					body += "<script type=\"text/javascript\">\r\n";
 					body += "<!--\r\n";
-					body += "  headline('" + printinfo.Title + "');\r\n";
+					body += "  headline('" + EscapeScriptString( printinfo.Title ) + "');\r\n";
 					body += "  textinhaltpre();\r\n";
 					body += "//-->\r\n";
 					body += "</script>\r\n\r\n";
@@ -341,6 +342,13 @@ namespace Evberen.Utility.Printing
 			html = html.Replace( "##placeholder#body##", body );
 
 			return html;
+		}
+
+		private static string EscapeScriptString( string text )
+		{
+			if( text == null )
+				return text;
+			return text.Replace( "\\", "\\\\" ).Replace( "'", "\\'" );
 		}
 
 		/// <summary>
