@@ -325,7 +325,7 @@ namespace Evberen.Utility.Settings
 		public void Save( string path )
 		{
 			string dirPath = System.IO.Path.GetDirectoryName(path);
-			if( !Directory.Exists( dirPath ) )
+			if( !string.IsNullOrEmpty( dirPath ) && !Directory.Exists( dirPath ) )
 				Directory.CreateDirectory( dirPath );
 
 			// Changes made since the last Save are lost unless this runs.
@@ -392,6 +392,7 @@ namespace Evberen.Utility.Settings
 				{
 					this.fileWatchInitTimer.Dispose();
 					fileWatcher.Dispose();
+					this.fileChangesWatchedInit = false;
 				}
 				// The flag is stored even when none of the branches applied.
 				fileChangesWatched = value;
@@ -520,6 +521,11 @@ namespace Evberen.Utility.Settings
 
 		public void Dispose()
 		{
+			this.stopFileWatch = true;
+			if( this.fileWatchInitTimer != null )
+				this.fileWatchInitTimer.Dispose();
+			if( fileWatcher != null )
+				fileWatcher.Dispose();
 		}
 		#endregion
 
@@ -557,7 +563,7 @@ namespace Evberen.Utility.Settings
 			{
 				if( this.stopFileWatch )
 					return;
-				fileWatcher.Path = System.IO.Path.GetDirectoryName(this.path);
+				fileWatcher.Path = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(this.path));
 				fileWatcher.Filter = System.IO.Path.GetFileName(this.path);
 				// LastAccess means reads of the file can also raise Changed, where the file system
 				// updates access times.
