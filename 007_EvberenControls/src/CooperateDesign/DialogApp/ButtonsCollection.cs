@@ -142,6 +142,7 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
         {
             dialogApplication.PanelBottomButtonBar.Controls.Remove(val);
             List.Remove(val);
+            ReorganizeButtons(dialogApplication.ButtonSizes);
         }
 
         public class ButtonEnumerator : IEnumerator
