@@ -20,7 +20,7 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 		}
 		
 		/// <summary>
-		/// AddRange goes through Add, so the copied pages are also added to this dialog's panel and
+		/// AddRange registers each page, so the copied pages are also added to this dialog's panel and
 		/// registered with it.
 		/// </summary>
 		public MainControllsCollection(DialogApplication dialogApplication, MainControllsCollection val)
@@ -104,9 +104,8 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 			{
 				this.RegisterAtAll(val[i]);
 				this.SetProperties(val[i]);
-				// Add registers and styles the control again, so each page runs RegisterPage twice
-				// per range add. The list holds it once.
-				this.Add(val[i]);
+				// The control is registered and styled once above. The list holds it once.
+				List.Add(val[i]);
 			}
 		}
 
@@ -116,8 +115,19 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 			{
 				this.RegisterAtAll(val[i]);
 				this.SetProperties(val[i]);
-				this.Add(val[i]);
+				List.Add(val[i]);
 			}
+		}
+
+		protected override void OnRemove(int index, object value)
+		{
+			if (value != null) this.UnRegisterAtAll((System.Windows.Forms.Control)value);
+		}
+
+		protected override void OnClear()
+		{
+			foreach (object item in InnerList)
+				if (item != null) this.UnRegisterAtAll((System.Windows.Forms.Control)item);
 		}
 
 		public bool Contains(System.Windows.Forms.Control val) 
@@ -149,9 +159,9 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 
 		public void Remove(System.Windows.Forms.Control val) 
 		{
-			// The control leaves the panel and the event manager even if it is not in the list.
-			// List.Remove ignores a missing item.
-			UnRegisterAtAll(val);
+			// The control leaves the panel and the event manager even if it is not in the list;
+			// List.Remove then throws. A listed one is unregistered by OnRemove.
+			if (!List.Contains(val)) UnRegisterAtAll(val);
 			List.Remove(val);
 		}
 
