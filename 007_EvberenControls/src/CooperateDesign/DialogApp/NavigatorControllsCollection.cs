@@ -97,9 +97,9 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 			{
 				this.RegisterAtAll(val[i]);
 				this.SetProperties(val[i]);
-				// Add registers and styles each control again, so RegisterPage runs twice for
-				// every control in the range.
-				this.Add(val[i]);
+				// The control is stored directly, so RegisterPage runs once for every control in
+				// the range.
+				List.Add(val[i]);
 			}
 		}
 
@@ -109,8 +109,19 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 			{
 				this.RegisterAtAll(val[i]);
 				this.SetProperties(val[i]);
-				this.Add(val[i]);
+				List.Add(val[i]);
 			}
+		}
+
+		protected override void OnRemove(int index, object value)
+		{
+			if (value != null) this.UnRegisterAtAll((System.Windows.Forms.Control)value);
+		}
+
+		protected override void OnClear()
+		{
+			foreach (object item in InnerList)
+				if (item != null) this.UnRegisterAtAll((System.Windows.Forms.Control)item);
 		}
 
 		public bool Contains(System.Windows.Forms.Control val) 
@@ -142,9 +153,9 @@ namespace Evberen.Controls.CooperateDesign.DialogApp
 
 		public void Remove(System.Windows.Forms.Control val) 
 		{
-			// Also detaches a control that is not in the list, because List.Remove ignores missing
-			// items.
-			UnRegisterAtAll(val);
+			// Also detaches a control that is not in the list; List.Remove then throws. A listed one
+			// is unregistered by OnRemove.
+			if (!List.Contains(val)) UnRegisterAtAll(val);
 			List.Remove(val);
 		}
 
