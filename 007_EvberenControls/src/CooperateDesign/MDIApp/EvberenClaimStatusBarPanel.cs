@@ -21,7 +21,7 @@ namespace Evberen.Controls.CooperateDesign.MDIApp
 				this.claimImage = new Bitmap(stream);
 			}
 			this.BorderStyle = StatusBarPanelBorderStyle.Sunken;
-			this.AutoSize = StatusBarPanelAutoSize.Contents;
+			this.AutoSize = StatusBarPanelAutoSize.None;
 			// With no embedded image, the panel falls back to a fixed width of 50 and draws
 			// nothing.
 			this.Width    = (claimImage != null)? claimImage.Width : 50;
