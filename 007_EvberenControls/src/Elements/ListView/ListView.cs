@@ -313,9 +313,9 @@ namespace Evberen.Controls.Elements.ListView
                                         // Standardstil -> nimmt die gesamte Zelle ein
                                         break;
                                 }
-                                // Replaces the width chosen above with the sum of all column
-                                // widths, measured from the cell's left edge. For example, widths
-                                // 30, 50, 80 give 160.
+                                // Limits the width chosen above so the control ends at the right
+                                // edge of the last column. For example, widths 30, 50, 80 end it
+                                // 160 right of the item's left edge.
                                 if (LimitEmbeddedControlWidthToColumnsWidth)
                                 {
                                     int width = 0;
@@ -323,7 +323,8 @@ namespace Evberen.Controls.Elements.ListView
                                     {
                                         width += ch.Width;
                                     }
-                                    bounds.Width = width;
+                                    int right = ctrl.Item.GetBounds(ItemBoundsPortion.Entire).Left + width;
+                                    bounds.Width = Math.Min(bounds.Width, right - bounds.Left);
                                 }
                                 ctrl.Control.Bounds = bounds;
                             }
@@ -508,6 +509,7 @@ namespace Evberen.Controls.Elements.ListView
         /// </summary>
         protected override void OnMouseMove (System.Windows.Forms.MouseEventArgs e)
         {
+            base.OnMouseMove(e);
             if(!showTooltip)
                 return;
             try
