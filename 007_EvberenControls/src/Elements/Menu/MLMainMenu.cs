@@ -11,7 +11,7 @@ namespace Evberen.Controls.Elements.Menu
 	public class MLMainMenu : MainMenu, IMultiLanguageMenu
 	{
 		[CLSCompliant(false)]
-		protected string name;
+		protected string name = "mainMenu1";
 		private System.Windows.Forms.Control resourceControl;
 		private string url;
 		private string text;
@@ -53,6 +53,15 @@ namespace Evberen.Controls.Elements.Menu
 		private void OnLanguageChanged(object sender, System.EventArgs e)
 		{
 			MultiLanguageManager.Instance.RefreshMenu(this);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				MultiLanguageManager.Instance.languageChanged -= new EventHandler(OnLanguageChanged);
+			}
+			base.Dispose(disposing);
 		}
 		#region Properties
 		[Browsable(true), DefaultValue(typeof(string), ""), Description("Liefert oder setzt den Text"), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
