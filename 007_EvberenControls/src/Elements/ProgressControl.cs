@@ -403,6 +403,8 @@ namespace Evberen.Controls.Elements
 		{
 			if (disposing)
 			{
+				MultiLanguageManager.Instance.languageChanged-=new EventHandler(OnLanguageChanged);
+				MultiLanguageManager.Instance.UnRegisterControl(this);
 				if (components != null) 
 				{
 					components.Dispose();
