@@ -82,10 +82,10 @@ namespace Evberen.Controls.Forms {
     #region Destructor
 
     /// <summary>
-    /// The AssemblyLoad handler is never removed, so the AppDomain keeps a reference to this form
-    /// after it closes.
+    /// The AssemblyLoad handler is removed here and added again when the form loads.
     /// </summary>
     protected override void OnClosed(EventArgs e) {
+      AppDomain.CurrentDomain.AssemblyLoad -= new AssemblyLoadEventHandler(this.OnAssemblyLoadEventHandler);
       MultiLanguageManager.Instance.UnRegisterControl(this); 
       base.OnClosed (e);
     }
@@ -296,6 +296,8 @@ namespace Evberen.Controls.Forms {
     /// last.
     /// </summary>
     private void FrmAbout_Load(object sender, EventArgs e) {
+      AppDomain.CurrentDomain.AssemblyLoad -= new AssemblyLoadEventHandler(this.OnAssemblyLoadEventHandler);
+      AppDomain.CurrentDomain.AssemblyLoad += new AssemblyLoadEventHandler(this.OnAssemblyLoadEventHandler);
       RefreshAppInfos();
       RefreshAll();
       textBoxApplicationInfo.Text = ExtractInformation();
