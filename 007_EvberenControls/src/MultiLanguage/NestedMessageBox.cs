@@ -106,6 +106,7 @@ namespace Evberen.Controls.MultiLanguage
 				labelHead2.Dock = DockStyle.Top;
 				labelHead2.ForeColor = Color.Gray;
 				errorForm.Controls.Add(labelHead2);
+				labelHead2.BringToFront();
 			}
 
 
@@ -113,6 +114,7 @@ namespace Evberen.Controls.MultiLanguage
 			buttonPanel.Height = 30;
 			buttonPanel.Dock = DockStyle.Top;
 			errorForm.Controls.Add(buttonPanel);
+			buttonPanel.BringToFront();
 
 			switch(button)
 			{
@@ -140,7 +142,7 @@ namespace Evberen.Controls.MultiLanguage
 					cancelButton.Size = new Size(100,22);
 					cancelButton.DialogResult = DialogResult.Cancel;
 					errorForm.CancelButton = cancelButton;
-					cancelButton.Location = new Point(width/2 - 110,0);
+					cancelButton.Location = new Point(width/2 + 60,0);
 					buttonPanel.Controls.Add(cancelButton);
 					break;
 				case (MessageBoxButtons.AbortRetryIgnore):
@@ -165,7 +167,6 @@ namespace Evberen.Controls.MultiLanguage
 					noButton.Text = MultiLanguageStringGetter.Instance.GetString("No");
 					noButton.Size = new Size(100,22);
 					noButton.DialogResult = DialogResult.No;
-					errorForm.AcceptButton = noButton;
 					noButton.Location = new Point(width/2+10,0);
 					buttonPanel.Controls.Add(noButton);
 					break;
