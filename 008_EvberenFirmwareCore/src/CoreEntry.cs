@@ -136,12 +136,13 @@ namespace Evberen.Firmware.Core
 		}
 		/// <summary>
 		/// Files that fail to parse are skipped rather than reported, so an empty array can mean a
-		/// missing version pattern as well as an empty folder. Directory.GetFiles throws if the
-		/// folder does not exist.
+		/// missing version pattern as well as an empty or missing folder.
 		/// </summary>
 		private Firmware[] GetFirmwareVersionsByFile(string firmwareSubPath)
 		{
 			ArrayList arr = new ArrayList();
+			if (!Directory.Exists(firmwareSubPath))
+				return new Firmware[0];
 			foreach (string filePath in Directory.GetFiles(firmwareSubPath))
 			{
 				Firmware fw = new Firmware(filePath);
@@ -158,7 +159,7 @@ namespace Evberen.Firmware.Core
 		{
 			ArrayList arr = new ArrayList();
 			ArrayList paths = new ArrayList();
-			if (hardwareType == HardwareTypes.Controller)
+			if (hardwareType == HardwareTypes.Controller && Directory.Exists(firmwareSubPath))
 				paths.AddRange((System.Collections.ICollection) Directory.GetDirectories(firmwareSubPath));
 			else
 				paths.Add(firmwareSubPath);
