@@ -40,6 +40,7 @@ namespace Evberen.Firmware.Core
 			executeThread = new Thread(new ThreadStart(ExecuteThread));
 			// Creates a new counter on each run so that progress starts again at 0.
 			progressComputer = new ProgressComputer(files.Length);
+			progressEventArgs = new ProgressEventArgs();
 			// Raised on the caller's thread before the worker starts, so listeners see 0 first.
 			FireProgress(0);
 			executeThread.Start();
