@@ -231,7 +231,7 @@ namespace Evberen.IO
 		}
 
 		/// <summary>
-		/// Splits at the last dot only, so "a.b.*" becomes "^a\\.b\\..*$". A pattern without a dot
+		/// Splits at the last dot only, so "a.b.*" becomes "^a\\.b(\\..*)?$". A pattern without a dot
 		/// never matches a name that contains a dot; "*" still does, because ".*" covers the dot.
 		/// </summary>
 		protected static string GetRegularExpressionFromWinExpression(string winExpression)
@@ -243,7 +243,7 @@ namespace Evberen.IO
 			
 			string result = "^";
 			result += (i != -1 ? 
-					   GetRegularExpressionFromWinExpressionInternal(filename) + "\\." + GetRegularExpressionFromWinExpressionInternal(extension) :
+					   GetRegularExpressionFromWinExpressionInternal(filename) + (extension == "*" ? "(\\..*)?" : "\\." + GetRegularExpressionFromWinExpressionInternal(extension)) :
 					   GetRegularExpressionFromWinExpressionInternal(filename));
 			result += "$";
 			
@@ -263,15 +263,15 @@ namespace Evberen.IO
 		}
 
 		/// <summary>
-		/// Dots are escaped before "*" and "?" are rewritten, so the dots those rewrites add stay
-		/// wildcards. Other regex metacharacters pass through unescaped.
+		/// Regex metacharacters are escaped before "*" and "?" are rewritten, so the dots those
+		/// rewrites add stay wildcards.
 		/// </summary>
 		static string GetRegularExpressionFromWinExpressionInternal(string winExpression)
 		{
 			string result = winExpression;
-			result = result.Replace(".", "\\.");
-            result = result.Replace("*", ".*");
-            result = result.Replace("?", ".");
+			result = Regex.Escape(result);
+            result = result.Replace("\\*", ".*");
+            result = result.Replace("\\?", ".");
 			
 			return result;
 		}
