@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 using Evberen.Utility;
 using Evberen.Utility.Win32Api;
@@ -115,7 +116,7 @@ namespace Evberen.IO.Drive
 		{
 			// The byte offset is sectorIndex times 512, so sector 3 starts at byte 1536. The
 			// handle must already be open for raw access.
-			if (Win32Functions.SetFilePointer(handle, sectorIndex * Size, IntPtr.Zero, WinAPIConstants.FILE_BEGIN) == -1)
+			if (!SeekSector(handle, sectorIndex))
 			{
 				throw new DriveException("Couldn't set filepointer");
 			}
@@ -138,7 +139,7 @@ namespace Evberen.IO.Drive
 		public void Write(IntPtr handle, Int32 sectorIndex)
 		{
 			// Same positioning as Read. The whole 512-byte buffer is written at that offset.
-			if (Win32Functions.SetFilePointer(handle, sectorIndex * Size, IntPtr.Zero, WinAPIConstants.FILE_BEGIN) == -1)
+			if (!SeekSector(handle, sectorIndex))
 			{
 				throw new DriveException("Couldn't set filepointer");
 			}
@@ -224,6 +225,24 @@ namespace Evberen.IO.Drive
 		#endregion
 
 		#region Helper functions
+		/// <summary>
+		///     Moves the file pointer to the start of a sector, using a 64-bit byte offset
+		/// </summary>
+		private Boolean SeekSector(IntPtr handle, Int32 sectorIndex)
+		{
+			Int64 offset = (Int64)sectorIndex * Size;
+			IntPtr high = Marshal.AllocHGlobal(4);
+			try
+			{
+				Marshal.WriteInt32(high, (Int32)(offset >> 32));
+				return Win32Functions.SetFilePointer(handle, unchecked((Int32)offset), high, WinAPIConstants.FILE_BEGIN) != -1;
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(high);
+			}
+		}
+
 		/// <summary>
 		///     Copys from one buffer into another
 		/// </summary>
