@@ -560,7 +560,10 @@ namespace Evberen.PDBackUp.Core
         throw new ImageException(baseMessage);
       }
       eventreceived = false;
-      driver.IECProgramStopStart();
+      if (!driver.IECProgramStopStart())
+      {
+        eventreceived = true;
+      }
       PleaseWait();
 
       ClearController();
@@ -2069,9 +2072,8 @@ namespace Evberen.PDBackUp.Core
         return false; // no hardcheck necessary
       }
 
-      // Any minor version of 9 or above passes here. Majors above 12 have already returned, so
-      // this applies to 12.09 and up, and also to lower majors with minor 9 or above.
-      if (vr.MajorVersion <= 12 && vr.MinorVersion >= 09) // 12.09 and higher
+      // Majors above 12 and 12.20 and up have already returned, so this applies to 12.09 to 12.19.
+      if (vr.MajorVersion == 12 && vr.MinorVersion >= 09) // 12.09 and higher
       {
         return false; // no hardcheck necessary
       }
@@ -2286,9 +2288,11 @@ namespace Evberen.PDBackUp.Core
         }
         else
         {
-          // The return value of DeleteFileStart is not checked. PleaseWait still waits for the
-          // finish event.
-          driver.DeleteFileStart(fi.FileName);
+          // If DeleteFileStart refuses, no finish event will arrive, so the wait is ended here.
+          if (!driver.DeleteFileStart(fi.FileName))
+          {
+            eventreceived = true;
+          }
         }
         // wait for driver-event
         PleaseWait();
