@@ -363,9 +363,8 @@ namespace Evberen.PDBackUp.Core
                 line = line.Remove(0, 2);
                 if (line.ToLower().StartsWith("010003"))
                 {
-                    // A matching line shorter than 9 characters after the removal throws here,
-                    // outside any try.
-                    ipAddress = line.Substring(9);
+                    // A matching line shorter than 9 characters after the removal yields empty.
+                    ipAddress = (line.Length >= 9) ? line.Substring(9) : string.Empty;
                     break;
                 }
             }
