@@ -72,6 +72,13 @@ namespace PDI_ApplicationData
 							entryText = ReadValue(node, column);
 							break;
 					}
+					// handle fieldtype
+					if (column.readMode==1)
+					{
+						XmlNode xnFieldtype = node.Attributes["fieldtype"];
+						if (xnFieldtype!=null)
+							entryText = PDInfoManager.DataConverter.ConvertValueByFieldtype(xnFieldtype.InnerText, entryText);
+					}
 					if (i==0)
 					{
 						item.Text = entryText;
@@ -80,11 +87,6 @@ namespace PDI_ApplicationData
 					}
 					else
 					{
-						// handle fieldtype
-						XmlNode xnFieldtype = node.Attributes["fieldtype"];
-						if (xnFieldtype!=null)
-							entryText = PDInfoManager.DataConverter.ConvertValueByFieldtype(xnFieldtype.InnerText, entryText);
-
 						item.SubItems.Add(entryText);
 						if (entryText==null)
 							item.SubItems[item.SubItems.Count-1].BackColor = noValueColor;
