@@ -44,9 +44,9 @@ namespace PDI_ApplicationData
 				try
 				{
 					numberEntry	= item.SubItems[1].Text;
+					numberMessageLogger	= item.FullPath;
 					if (item.Parent != null)
 					{
-						numberMessageLogger	= item.Parent.SubItems[1].Text;
 						isHeader = false;
 					}
 					else
@@ -66,9 +66,9 @@ namespace PDI_ApplicationData
 				{
 					// Matching compares text only, so when two rows have the same text the first
 					// one in depth-first order wins.
-					if (!isHeader && item.Parent != null && item.Parent.SubItems[1].Text == numberMessageLogger && item.SubItems[1].Text == numberEntry)
+					if (!isHeader && item.Parent != null && item.FullPath == numberMessageLogger && item.SubItems[1].Text == numberEntry)
 						return item;
-					if (isHeader && item.Parent == null && item.SubItems[1].Text == numberMessageLogger)
+					if (isHeader && item.Parent == null && item.FullPath == numberMessageLogger)
 						return item;
 					TreeListViewItem result = FindItem (item.Items);
 					if (result != null)
