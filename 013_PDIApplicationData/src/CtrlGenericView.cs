@@ -540,7 +540,9 @@ namespace PDI_ApplicationData
 						{
 							if (!((ColumnHeaderExt)this.list.Columns[i]).hasData)
 							{
+								ColumnHeader removedColumn = this.list.Columns[i];
 								this.list.Columns.RemoveAt(i);
+								removedColumn.Dispose();
 								// Column 0 holds the item text rather than a subitem, so dropping
 								// it means moving subitem 0 into the item text for every row. Rows
 								// whose column 0 shows an embedded control, such as group headers,
@@ -549,7 +551,7 @@ namespace PDI_ApplicationData
 								{
 									//in this case we have to change the whole view
 									//because the first column isn't used in embedded controls
-									if (this.list.Columns.Count <= 1)
+									if (this.list.Columns.Count == 0)
 										break; //speed up if no columns are left
 									int j = 0;
 									foreach (ListViewItem listItem in this.list.Items)
@@ -658,6 +660,13 @@ namespace PDI_ApplicationData
 			private void OnLanguageChanged(object sender, EventArgs e)
 			{
 				RefreshColumn();
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				if (disposing)
+					MultiLanguageManager.Instance.languageChanged -= new EventHandler(OnLanguageChanged);
+				base.Dispose(disposing);
 			}
 
 			private void RefreshColumn()
@@ -813,7 +822,13 @@ namespace PDI_ApplicationData
 
 		protected virtual void RefreshColumns()
 		{
+			ColumnHeader[] oldColumns = new ColumnHeader[this.list.Columns.Count];
+			((ICollection)this.list.Columns).CopyTo(oldColumns, 0);
 			this.list.Columns.Clear();
+			foreach (ColumnHeader oldColumn in oldColumns)
+			{
+				oldColumn.Dispose();
+			}
 
 			XmlNodeList columnList = XmlDescription.SelectNodes("view/columns/column");
             

@@ -120,6 +120,18 @@ namespace Evberen.Tests.PlugIns
 		}
 
 		[Fact]
+		public void AFirstColumnWithoutDataIsDroppedAndTheNextShowsItsOwnCells()
+		{
+			using (Control general = ApplicationDataPage("<showoptions showonlycolumnswithexistingdata=\"true\" /><columns><column coltext=\"Lot\" attributename=\"lot\" colwidth=\"100\" />" +
+				"<column coltext=\"Axis\" attributename=\"name\" colwidth=\"100\" /></columns><xpaths><xpath>axis</xpath></xpaths>", "<axis name=\"Gripper X\" />"))
+			{
+				ListView list = ((CtrlGenericView)general.Controls[0]).List;
+				Assert.Equal("Axis", list.Columns[0].Text);
+				Assert.Equal("Gripper X", list.Items[0].Text);
+			}
+		}
+
+		[Fact]
 		public void AViewFilledWhileHiddenPutsItsGroupRowOnItsRowWhenShown()
 		{
 			using (Form form = new Form())
