@@ -462,15 +462,17 @@ namespace PDI_General {
                         // with column positions.
                         for( int columnCounter = list.Columns.Count-1; columnCounter >= 0 && list.Columns.Count > 0; columnCounter-- ) {
                             if( !((ColumnHeaderExt) list.Columns[columnCounter]).hasData ) {
+                                ColumnHeader removedColumn = list.Columns[columnCounter];
                                 list.Columns.RemoveAt( columnCounter );
+                                removedColumn.Dispose();
                                 // Column 0 is handled on its own because a row's first subitem
                                 // holds the item's own text. Before it is dropped, the item text
                                 // is set from that subitem, except in rows whose cell 0 holds an
                                 // embedded control, such as group header labels.
                                 if( columnCounter == 0 ) {
-                                    // If at most one column is left, the rows' subitems are left
-                                    // as they are.
-                                    if( list.Columns.Count <= 1 ) {
+                                    // If no column is left, the rows' subitems are left as they
+                                    // are.
+                                    if( list.Columns.Count == 0 ) {
                                         break;
                                     }
                                     int itemCount = 0;
@@ -742,6 +744,13 @@ namespace PDI_General {
                 RefreshColumn();
             }
 
+            protected override void Dispose( bool disposing ) {
+                if( disposing ) {
+                    MultiLanguageManager.Instance.languageChanged -= new EventHandler(OnLanguageChanged);
+                }
+                base.Dispose( disposing );
+            }
+
             private void RefreshColumn() {
                 string columnText = GetMultiLanguageString( ml_columnTextes );
 
@@ -841,6 +850,9 @@ namespace PDI_General {
                     if( cIX.IsGroupHeader && !cIY.IsGroupHeader && groupCompare == 0 ) {
                         return -1;
                     }
+                    if( !cIX.IsGroupHeader && cIY.IsGroupHeader && groupCompare == 0 ) {
+                        return 1;
+                    }
                     if( groupCompare != 0 ) {
                         return groupCompare;
                     }
@@ -865,7 +877,12 @@ namespace PDI_General {
         }
 
         protected void RefreshColumns() {
+            ColumnHeader[] oldColumns = new ColumnHeader[list.Columns.Count];
+            ((ICollection) list.Columns).CopyTo( oldColumns, 0 );
             list.Columns.Clear();
+            foreach( ColumnHeader oldColumn in oldColumns ) {
+                oldColumn.Dispose();
+            }
 
             XmlNodeList columns = XmlDescription.SelectNodes( "view/columns/column" );
 
