@@ -902,8 +902,9 @@ namespace PDI_MessageLogger
 				TreeListViewItem entry = GetHeader(item);
 				long ticks = long.Parse(((ListViewItem)entry).Tag.ToString());
 				// For a header, column 1 holds the logger number rather than an entry number,
-				// unlike menuItemEditComment, which passes -1 for headers.
+				// so -1 is passed for headers, as in menuItemEditComment.
 				int number = int.Parse(item.SubItems[COL_NR].Text);
+				if (entry == item) number = -1;
 				PDInfoManager.Manager.Instance.Data.SetMessageLoggerComment(ticks, number, comment, item.Checked);
 			}		
 			catch (Exception){}
