@@ -421,13 +421,17 @@ namespace PDI_SercosVisu.SercosVisu
                 // parent device position. The connector size is not added here, unlike in Paint.
                 deltaX = (double)end.X_coordinate + (double)end.ParentDevice.Coordinates.X - (double)(start.X_coordinate + start.ParentDevice.Coordinates.X);
                 deltaY = (double)end.Y_coordinate + (double)end.ParentDevice.Coordinates.Y - (double)(start.Y_coordinate + start.ParentDevice.Coordinates.Y);
-                // A vertical line gives deltaX = 0, so the gradient is infinite and the comparison
-                // below cannot match.
+                // A vertical line gives deltaX = 0 and has no finite gradient, so it is tested by
+                // its horizontal distance instead.
+                if (deltaX == 0)
+                    return Math.Abs(x - ((double)start.X_coordinate + (double)start.ParentDevice.Coordinates.X)) <= pixel ? new Point(1, 1) : new Point(0, 0);
                 gradient = deltaY / deltaX;
                 y_abschnitt = (double)end.Y_coordinate + (double)end.ParentDevice.Coordinates.Y - ((double)end.X_coordinate + (double)end.ParentDevice.Coordinates.X) * gradient;
                 // The tolerance grows with the slope: 2.5 times the gradient. A horizontal line
-                // gives a tolerance of 0, so only points exactly on it would match.
+                // would give a tolerance of 0, so it uses 2.5 pixels instead.
                 delta = Math.Abs(pixel * gradient);
+                if (delta == 0)
+                    delta = pixel;
 
                 // The band around the line is not symmetric: it reaches delta on one side and 2 *
                 // delta on the other. For example with gradient 1 a point counts as a hit if its
