@@ -271,7 +271,7 @@ namespace PDI_SercosVisu.SercosVisu
 			try
 			{
 				ser = new XmlSerializer(typeof(ComponentDescriptionList));
-				fs = new FileStream(fileName, FileMode.Open);
+				fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 				temp = (ComponentDescriptionList)ser.Deserialize(fs);
 				
 				// Icons are looked for next to the executable first, then two folders up.
