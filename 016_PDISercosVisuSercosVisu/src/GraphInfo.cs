@@ -554,7 +554,8 @@ namespace PDI_SercosVisu.SercosVisu
 			}
 			else
 			{
-				convIn = Convert.ToInt32(((Connector)((Device)components[currDevIndex]).Connectors[idxIn]).ConnectedConnector.Function);
+				string inFunction = ((Connector)((Device)components[currDevIndex]).Connectors[idxIn]).ConnectedConnector.Function;
+				int.TryParse(inFunction, out convIn);
 				connectedDevicePosition = ((Connector)((Device)components[currDevIndex]).Connectors[idxIn]).ConnectedConnector.ParentDevice.SercosPosition;
 
 				// get index of connected device
@@ -566,12 +567,12 @@ namespace PDI_SercosVisu.SercosVisu
 						break;
 					}
 				}
-				if(convIn.Equals("in"))
+				if(inFunction.Equals("in"))
 				{
 					// dbp5-Fall | dbp5-Fehler in dbp5 (aktuelles device)
 					idxOut = 0;
 				}
-				else if(convIn.Equals("out"))
+				else if(inFunction.Equals("out"))
 				{
 					idxOut = 1;
 				}
@@ -629,7 +630,7 @@ namespace PDI_SercosVisu.SercosVisu
 		private void HandleSCL(int currDevIndex, Device currentDevice, int ringStatusCode, bool sciErrorCounter, bool plcErrorCounter)
 		{
 			int idxPS4 = currDevIndex;
-			while(((Device)components[idxPS4]).DeviceType != PD8)
+			while(((Device)components[idxPS4]).DeviceType != PS4)
 			{
 				idxPS4++;
 			}
@@ -706,7 +707,7 @@ namespace PDI_SercosVisu.SercosVisu
 			int i = 0;
 
 			//Master-Clock
-			if(currDevIndex == components.Count)
+			if(currDevIndex == components.Count - 1)
 			{
 				MarkOneComponent(currDevIndex, GetConnectorIndexByFunction((Device)components[currDevIndex], "out"), ringStatusCode, sciErrorCounter, plcErrorCounter);
 				MarkOneComponent(0, GetConnectorIndexByFunction((Device)components[0], "in"), ringStatusCode, sciErrorCounter, plcErrorCounter);
@@ -773,7 +774,7 @@ namespace PDI_SercosVisu.SercosVisu
 			int i = 0;
 
 			//Master-Clock
-			if(currDevIndex == components.Count)
+			if(currDevIndex == components.Count - 1)
 			{
 				MarkOneComponent(currDevIndex, GetConnectorIndexByFunction((Device)components[currDevIndex], "out"), ringStatusCode, sciErrorCounter, plcErrorCounter);
 				MarkOneComponent(0, GetConnectorIndexByFunction((Device)components[0], "in"), ringStatusCode, sciErrorCounter, plcErrorCounter);
