@@ -162,9 +162,9 @@ namespace PDI_SercosVisu.SercosVisu
 		/// </summary>
 		public Device PlaceOneDevice(Device device) 
 		{
-			// Because && binds tighter than ||, SetCXXXTop only gates type 10; types 11, 12, 13
-			// and 21 always take this branch. They all get the same fixed position and level -1.
-			if (SetCXXXTop && device.DeviceType== 10 || device.DeviceType == 11 || device.DeviceType == 12 || device.DeviceType == 13 || device.DeviceType == 21)
+			// With SetCXXXTop on, types 10, 11, 12, 13 and 21 take this branch. They all get the
+			// same fixed position and level -1.
+			if (SetCXXXTop && (device.DeviceType== 10 || device.DeviceType == 11 || device.DeviceType == 12 || device.DeviceType == 13 || device.DeviceType == 21))
 			{
 				device.Coordinates = new Point(leftBorderCXXXTop, hierarchyLevelZeroVerticalStartCXXXTop);
 				lastDevice = device;
