@@ -411,6 +411,10 @@ namespace PDI_SercosVisu
                     this.genericViewCtrl.BringToFront();
                     this.genericViewCtrl.Show();
                     this.genericViewCtrl.Invalidate();
+                    if (this.genericViewCtrlNew != null)
+                    {
+                        this.genericViewCtrlNew.BringToFront();
+                    }
 
                     this.Invalidate();
                 }
