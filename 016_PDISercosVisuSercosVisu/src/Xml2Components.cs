@@ -831,7 +831,7 @@ namespace PDI_SercosVisu.SercosVisu
 											i++;
 											break;
 										}
-										else if (((Device)devices[i-1]).DeviceType == ISH && ((Device)devices[i-2]).DeviceType != ISH)
+										else if (((Device)devices[i-1]).DeviceType == ISH && (i < 2 || ((Device)devices[i-2]).DeviceType != ISH))
 										{
 											break;	// nichts machen
 										}
@@ -1512,17 +1512,16 @@ namespace PDI_SercosVisu.SercosVisu
 											{
 												break;
 											}
-											if (((Device)devices[i+1]).DeviceType == ISH || ((Device)devices[i+1]).DeviceType == DB5)
+											if (((Device)devices[i+1]).DeviceType == ISH || ((Device)devices[i+1]).DeviceType == DB5 || ((Device)devices[i+1]).DeviceType == UNKNOWN_ISH_STRUCTURE)
 											{
 												i++;
 												deviceType = ((Device)devices[i]).DeviceType;
 											}
 											else
 											{
-												// When the next device is not an ISH or DB5,
-												// deviceType is set to that type without advancing
-												// i. If it is an unknown structure, the loop repeats
-												// on the same index.
+												// When the next device is not an ISH, DB5 or unknown
+												// structure, deviceType is set to that type without
+												// advancing i, which ends the loop.
 												deviceType = ((Device)devices[i + 1]).DeviceType;
 											}
 											first = false;
@@ -1649,15 +1648,15 @@ namespace PDI_SercosVisu.SercosVisu
 							if (!firstDB5Passed)
 							{
 								db5Pos = 1;
-								// The loop condition checks index i-1 rather than i-db5Pos for
-								// DB5, so a DB5 directly above keeps it counting.
-								while(((Device)devices[i-db5Pos]).DeviceType == ISH || ((Device)devices[i-1]).DeviceType == DB5)
+								// Counts the ISHs directly above; the parent is the device
+								// just before them.
+								while(((Device)devices[i-db5Pos]).DeviceType == ISH)
 								{
 									db5Pos++;
 								}
 							}
 
-							if (db5Pos > 1)
+							if (db5Pos > 0)
 							{
 								db5Pos--;
 							}
