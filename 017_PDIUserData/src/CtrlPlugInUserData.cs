@@ -226,10 +226,10 @@ namespace PDI_UserData
 			// from the data, not from lblDatatime.
 			info.HTML += "<tr><td>"+MultiLanguageManager.Instance.GetResourceString(this, "lblTimestamp")+
 				"</td><td>"+PDInfoManager.Manager.Instance.Data.PDInfoLastUpdated+"</td></tr>";
-			info.HTML += "<tr><td>"+this.lblUserName.Text+"</td><td>"+this.txtUserName.Text+"</td></tr>";
-			info.HTML += "<tr><td>"+this.lblMachineName.Text+"</td><td>"+this.txtMachineName.Text+"</td></tr>";
-			info.HTML += "<tr><td>"+this.lblControllerHardware.Text+"</td><td>"+this.txtControllerHardware.Text+"</td></tr>";
-			info.HTML += "<tr><td>"+this.lblComment.Text+"</td><td>"+this.txtComment.Text+"</td></tr>";
+			info.HTML += "<tr><td>"+XmlHelper.ConvertText2Xml(this.lblUserName.Text)+"</td><td>"+XmlHelper.ConvertText2Xml(this.txtUserName.Text)+"</td></tr>";
+			info.HTML += "<tr><td>"+XmlHelper.ConvertText2Xml(this.lblMachineName.Text)+"</td><td>"+XmlHelper.ConvertText2Xml(this.txtMachineName.Text)+"</td></tr>";
+			info.HTML += "<tr><td>"+XmlHelper.ConvertText2Xml(this.lblControllerHardware.Text)+"</td><td>"+XmlHelper.ConvertText2Xml(this.txtControllerHardware.Text)+"</td></tr>";
+			info.HTML += "<tr><td>"+XmlHelper.ConvertText2Xml(this.lblComment.Text)+"</td><td>"+XmlHelper.ConvertText2Xml(this.txtComment.Text)+"</td></tr>";
 			// schließe tabelle
 			info.HTML += "</table>";
 

@@ -673,7 +673,7 @@ namespace PD_Info.Ctrl
 						info.HTML = info.HTML + "<tr><td>TCP/IP: " + target + "</td></tr>";
 						break;
 					case ("gatewayparameter"):
-						info.HTML = info.HTML + "<tr><td>Gateway Dialog: " + PDInfoManager.Manager.Instance.GetComParInstanceName() + "</td></tr>";
+						info.HTML = info.HTML + "<tr><td>Gateway Dialog: " + Evberen.Utility.Misc.XmlHelper.ConvertText2Xml(PDInfoManager.Manager.Instance.GetComParInstanceName()) + "</td></tr>";
 						break;
 				}
 
