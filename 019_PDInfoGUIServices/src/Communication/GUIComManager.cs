@@ -660,6 +660,10 @@ namespace PDInfoGUIServices.Communication
 					{
 						Manager.Instance.Data.AddConnectionLogEntry(MultiLanguageManager.Instance.GetResourceString(this, "comlog_autoreconnect") + " "
 							+ ComToDo, false);
+						lock (syncRoot)
+						{
+							isConnecting = true;
+						}
 						EventManager.Instance.ShowPage("connect[action='autoreconnect']");
 					}
 					else
