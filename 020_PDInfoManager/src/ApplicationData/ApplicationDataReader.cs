@@ -250,6 +250,7 @@ namespace PDInfoManager.ApplicationData
         {
             bool success = true;
             string appl_data = "";
+            xmlDataElement = null;
 
             success = success && WriteCommandAndWait(2, id, responseTimeout);
             success = success && ReadFile("ram0:\\dc_data.pd");
@@ -325,12 +326,14 @@ namespace PDInfoManager.ApplicationData
                         String type = Evberen.Utility.Misc.XmlHelper.GetAttribute(n, "type", "");
                         String name = Evberen.Utility.Misc.XmlHelper.GetAttribute(n, "name", "");
                         String id = Evberen.Utility.Misc.XmlHelper.GetAttribute(n, "id", "-1");
-                        // success is overwritten and the loop goes on, so only the result of the
-                        // last element is returned. int.Parse throws when an id is not numeric.
-                        success = ReadDataElement(int.Parse(id));
-                        // Imported even after a failure. If no document element exists, the
+                        // The loop goes on after a failure, and any failed element makes the
+                        // result false. int.Parse throws when an id is not numeric.
+                        success = ReadDataElement(int.Parse(id)) && success;
+                        // Imported even after a parse failure; an element whose read failed
+                        // before parsing has no document. If no document element exists, the
                         // exception is caught below and the method returns false.
-                        xmlAllData.DocumentElement.AppendChild(xmlAllData.ImportNode(xmlDataElement.DocumentElement, true));
+                        if (xmlDataElement != null)
+                            xmlAllData.DocumentElement.AppendChild(xmlAllData.ImportNode(xmlDataElement.DocumentElement, true));
                     }
                 }
 
@@ -715,8 +718,10 @@ namespace PDInfoManager.ApplicationData
                         break;
                 }
 
-            isInternalComState_UpdateSignOfLife = false;
-            this.ActiveCom = ComState.NoCom;
+            if (isInternalComState_UpdateSignOfLife)
+                isInternalComState_UpdateSignOfLife = false;
+            else
+                this.ActiveCom = ComState.NoCom;
             isAnyServiceSuccessfull = success;
             isAnyServiceFinished = true;
         }
