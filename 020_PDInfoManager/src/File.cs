@@ -17,7 +17,7 @@ namespace PDInfoManager
 
 		public static void Save(string buffer, string filename)
 		{
-			FileStream fs = System.IO.File.OpenWrite(filename);
+			FileStream fs = System.IO.File.Create(filename);
 			StreamWriter writer = new StreamWriter(fs);
 			writer.Write(buffer);
 			writer.Close();

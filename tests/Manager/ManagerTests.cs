@@ -107,6 +107,20 @@ namespace Evberen.Tests.Manager
 		}
 
 		[Fact]
+		public void AMessageLoggerSavedOverALongerFileLeavesNothingOfIt()
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, new string('x', 10000));
+			string text = "Messagelogger\nNo;Date;Time;Class;Code;Source;Axis;Text\n1;2026-01-05;10:00:01;Info;100;System;0;started\n";
+			Manager.Instance.Data.AddMessageLogger(MessageloggerFile.FileToXml(text, "id", "42"));
+
+			Manager.Instance.SaveMessageLogger(42, file);
+
+			Assert.Equal(MessageloggerFile.XmlToFile(Manager.Instance.Data.GetMessageLogger(42)), File.ReadAllText(file));
+			File.Delete(file);
+		}
+
+		[Fact]
 		public void SavedPdiFileLoadsBackTheSameData()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdi");
