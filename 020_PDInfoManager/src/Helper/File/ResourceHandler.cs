@@ -43,15 +43,16 @@ namespace PDInfoManager.Helper.File
 				foreach (string file in files)
 				{
 					// A file found only in A is opened without a time comparison.
-					if (System.IO.File.Exists(directoryPathB + file))
+					string fileB = Path.Combine(directoryPathB, Path.GetFileName(file));
+					if (System.IO.File.Exists(fileB))
 					{
-						if (System.IO.File.GetLastWriteTime(directoryPathA + file) < System.IO.File.GetLastWriteTime(directoryPathB + file))
-							return new FileStream(directoryPathB + file, FileMode.Open, FileAccess.Read);
+						if (System.IO.File.GetLastWriteTime(file) < System.IO.File.GetLastWriteTime(fileB))
+							return new FileStream(fileB, FileMode.Open, FileAccess.Read);
 						else
-							return new FileStream(directoryPathA + file, FileMode.Open, FileAccess.Read);
+							return new FileStream(file, FileMode.Open, FileAccess.Read);
 					}
 					else
-						return new FileStream(directoryPathA + file, FileMode.Open, FileAccess.Read);
+						return new FileStream(file, FileMode.Open, FileAccess.Read);
 				}
 			return null;
 		}
