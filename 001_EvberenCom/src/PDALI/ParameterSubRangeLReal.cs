@@ -17,7 +17,7 @@ namespace Evberen.Com.PDALI
 		{
 			this.evberenParameter = evberenParameter;
 		}
-        public ParameterSubRangeLReal(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt) 
+        public ParameterSubRangeLReal(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt) : this(new EvberenParameterSubRangeLReal())
 		{
             Import(data, pt);
 		}
