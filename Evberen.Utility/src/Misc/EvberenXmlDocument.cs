@@ -177,7 +177,7 @@ namespace Evberen.Utility.Misc {
 			}
 			
 			EvberenXmlDocument newDoc=new EvberenXmlDocument(rootNodeName);
-			((EvberenXmlDocument)newDoc).DocumentElement.InnerXml=xmlDocument.DocumentElement.InnerXml;
+			newDoc.DocumentElement.InnerXml=xmlDocument.DocumentElement.InnerXml;
 			
 			
 			// Update header for Evberen.
