@@ -521,11 +521,7 @@ namespace Evberen.Utility.Settings
 
 		public void Dispose()
 		{
-			this.stopFileWatch = true;
-			if( this.fileWatchInitTimer != null )
-				this.fileWatchInitTimer.Dispose();
-			if( fileWatcher != null )
-				fileWatcher.Dispose();
+			WatchFileChanges = false;
 		}
 		#endregion
 
