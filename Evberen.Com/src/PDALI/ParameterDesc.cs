@@ -84,8 +84,9 @@ namespace Evberen.Com.PDALI
 
 			XmlNode dataParameter = data.SelectSingleNode("Parameter");
 
-			if(evberenParameterDesc.GetParameter() != null)
-				((Parameter)evberenParameterDesc.GetParameter()).Import(dataParameter, evberenPaymentType);
+			Parameter parameter = (Parameter)evberenParameterDesc.GetParameter();
+			if(parameter != null)
+				parameter.Import(dataParameter, evberenPaymentType);
 		}
 		
 		/// <summary>
@@ -105,8 +106,9 @@ namespace Evberen.Com.PDALI
 			
 			XmlNode dataParameter = data.AppendChild(data.OwnerDocument.CreateElement("Parameter"));
 
-			if(GetParameter() != null)
-				((Parameter)GetParameter()).Export(dataParameter, GetParameterType());
+			Parameter parameter = (Parameter)GetParameter();
+			if(parameter != null)
+				parameter.Export(dataParameter, GetParameterType());
 		}
 
 
