@@ -312,6 +312,7 @@ namespace PD_Info.Ctrl
                         if (CommandLine.Instance.HasCommand("connect"))
                         {
                             Command con = CommandLine.Instance.GetCommand("connect");
+                            string gatemanstream = null;
                             
                             if (con.HasSubCommand("ip"))
                             {
@@ -338,7 +339,7 @@ namespace PD_Info.Ctrl
                             else if (con.HasSubCommand("gateway"))
                             {
                                 Command gate = con.GetSubCommand("gateway");
-                                string gatemanstream = (string)gate.Parameters["base64"];
+                                gatemanstream = (string)gate.Parameters["base64"];
                                 
                                 SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "CommunicationType", GATEWAYPARTYPE);
                                 SettingsManager.UserFile.Set(SETTINGS_COMPONENT, "gatewaytarget", gatemanstream);
@@ -350,8 +351,8 @@ namespace PD_Info.Ctrl
                             LoadLastSettings();
                             // The given gateway parameters go in after LoadLastSettings: its focus
                             // change writes the stored IP address into the same parameters.
-                            if (con.HasSubCommand("gateway"))
-                                PDInfoManager.Manager.Instance.SetComParFromBase64((string)con.GetSubCommand("gateway").Parameters["base64"]);
+                            if (gatemanstream != null)
+                                PDInfoManager.Manager.Instance.SetComParFromBase64(gatemanstream);
                             comType = plcConnectControl1.CommunicationType;
                             Connect();
                         }
