@@ -140,9 +140,9 @@ namespace Evberen.Firmware.Core
 		/// </summary>
 		private Firmware[] GetFirmwareVersionsByFile(string firmwareSubPath)
 		{
-			ArrayList arr = new ArrayList();
 			if (!Directory.Exists(firmwareSubPath))
 				return new Firmware[0];
+			ArrayList arr = new ArrayList();
 			foreach (string filePath in Directory.GetFiles(firmwareSubPath))
 			{
 				Firmware fw = new Firmware(filePath);
