@@ -1121,6 +1121,7 @@ namespace PDI_SercosVisu.SercosVisu
 
 
             SoapFormatter bin = new SoapFormatter();
+            bin.Binder = new DrawingTypesBinder();
 
             ArrayList resultArrayList = new ArrayList();
 
@@ -1143,6 +1144,26 @@ namespace PDI_SercosVisu.SercosVisu
                 }
             }
             return resultArrayList;
+        }
+
+        /// <summary>
+        /// Lets a loaded file create only the types that a saved drawing holds: those of this
+        /// plug-in and of System.Drawing, strings, primitives and the collections, and arrays of
+        /// them. Any other type in the file is refused before it is created.
+        /// </summary>
+        private sealed class DrawingTypesBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                Type element = type;
+                while (element.IsArray)
+                    element = element.GetElementType();
+                if (element.Assembly == typeof(Device).Assembly || element.Assembly == typeof(Color).Assembly || element.IsPrimitive
+                    || element == typeof(string) || element == typeof(object) || element == typeof(ArrayList) || element == typeof(Hashtable))
+                    return type;
+                throw new System.Runtime.Serialization.SerializationException("The file holds the type " + typeName + ", which is not part of a drawing.");
+            }
         }
 
         public void LoadDeserializedComponents(ArrayList deserializedComponents)
