@@ -279,8 +279,8 @@ namespace Evberen.Netmanage.Controls
                 // Changes are applied by MAC address through coreEntry, not to the clone. The
                 // NetBIOS name is sent back unchanged.
                 coreEntry.EditCommunication(controllerClone["MacAddress"], // MAC Address
-                    "User",     // User Name
-                    "Password", // Password
+                    coreEntry.EngineSettings.EditCommunicationUser,     // User Name
+                    coreEntry.EngineSettings.EditCommunicationPassword, // Password
                     frmEditCommunication.IPAddress,
                     writeToFlash,
                     frmEditCommunication.SubnetMask,

@@ -112,6 +112,22 @@ namespace Evberen.Netmanage.Core
 		}
 
 		/// <summary>
+		/// Gets the user name that is sent with a change of a controller's communication settings.
+		/// </summary>
+		public string EditCommunicationUser
+		{
+			get { return this.Get(CommunicationGroup, "EditCommunicationUser", "User"); }
+		}
+
+		/// <summary>
+		/// Gets the password that is sent with a change of a controller's communication settings.
+		/// </summary>
+		public string EditCommunicationPassword
+		{
+			get { return this.Get(CommunicationGroup, "EditCommunicationPassword", "Password"); }
+		}
+
+		/// <summary>
 		/// Gets the name of the mutex that the netmanage tools hold while the server should run.
 		/// </summary>
 		public string NetmanageKillWaitName

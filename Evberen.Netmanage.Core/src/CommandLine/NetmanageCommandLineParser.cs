@@ -128,9 +128,9 @@ namespace Evberen.Netmanage.Core.CommandLine
             int bootInterfaceNameMode = 0;
             string nodeName = "";
             int nodeNameMode = 0;
-            // Fixed credentials are sent; the command line offers no way to set them.
-            string user = "User";
-            string password = "Password";
+            // The credentials come from the engine settings of the server that runs the command.
+            string user = NetmangeCommandSingletons.CoreEntry.EngineSettings.EditCommunicationUser;
+            string password = NetmangeCommandSingletons.CoreEntry.EngineSettings.EditCommunicationPassword;
             string netbios = "";
 
             bool permanent = false;
