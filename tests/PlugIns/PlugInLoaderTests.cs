@@ -57,6 +57,8 @@ namespace Evberen.Tests.PlugIns
 			string bin = Path.GetDirectoryName(typeof(CtrlPlugIn).Assembly.Location);
 			foreach (string name in new string[] { "PDI_General", "PDI_View", "PDI_UserData", "PDI_SercosVisu", "PDI_ApplicationData" })
 				File.Copy(Path.Combine(bin, name + ".dll"), Path.Combine(dir, name + ".dll"));
+			// A file that is no assembly is passed over, and the others still load.
+			File.WriteAllText(Path.Combine(dir, "PDI_Broken.dll"), "no assembly");
 			typeof(CtrlPlugIn).GetField("DLLPATHintern", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, dir);
 			typeof(PrintManager).BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new PrintManager());
 

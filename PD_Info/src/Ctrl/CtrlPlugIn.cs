@@ -172,13 +172,12 @@ namespace PD_Info.Ctrl
                     dlls = System.IO.Directory.GetFiles(DLLPATH, "PDI_*.dll");
                     foreach (string d in dlls)
                     {
-                        // A failure here, such as an unloadable file, is outside the inner try, so
-                        // the outer catch logs it and stops the scan of any remaining files.
-                        Assembly assembly = Assembly.LoadFrom(d);
                         try
                         {
-                            // GetTypes can throw for an assembly whose dependencies are missing;
-                            // the empty catch skips that library without a message.
+                            // LoadFrom throws for an unloadable file, GetTypes for an assembly whose
+                            // dependencies are missing; the empty catch skips that library without a
+                            // message, and the scan goes on with the next file.
+                            Assembly assembly = Assembly.LoadFrom(d);
                             Type[] allTypes = assembly.GetTypes();
                             foreach (Type consideredType in allTypes)
                                 if (consideredType.Name == "PlugInConfig")
