@@ -922,6 +922,7 @@ namespace PDInfoManager
             catch (Exception ex)
             {
                 ErrorLog.WriteError(ex);
+                this.ActiveCom = CT.NoCom;
                 FireUpdateDataFinished(false, Errors.ReadSCI);
             }
         }

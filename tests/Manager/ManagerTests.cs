@@ -107,6 +107,47 @@ namespace Evberen.Tests.Manager
 		}
 
 		[Fact]
+		public void AnUpdateThatFailsInTheSercosPhaseLetsTheNextOneStart()
+		{
+			CreateController("V00.24.33");
+			bool connected = false;
+			ArrayList errors = null;
+			int reports = 0;
+			Manager.ConnectResultHandler onConnect = delegate(bool success, Evberen.Com.ConnectErrors error) { connected = success; };
+			Manager.ResultWithErrorListHandler onUpdate = delegate(ArrayList list) { errors = list; };
+			// The second report of 850 permille, which opens the Sercos phase, fails.
+			Manager.ProgressHandler onProgress = delegate(uint permille)
+			{
+				if (permille == 850 && ++reports == 2)
+					throw new InvalidOperationException("progress");
+			};
+			Manager.Instance.ConnectFinished += onConnect;
+			Manager.Instance.UpdateDataFinished += onUpdate;
+			try
+			{
+				Manager.Instance.ConnectStart("127.0.0.1");
+				WaitFor(() => connected);
+				Manager.Instance.CurrentComProgress += onProgress;
+				Assert.True(Manager.Instance.UpdateDataStart());
+				WaitFor(() => errors != null);
+				Manager.Instance.CurrentComProgress -= onProgress;
+				Assert.Equal(new object[] { Manager.Errors.ReadSCI }, errors.ToArray());
+
+				errors = null;
+				Assert.True(Manager.Instance.UpdateDataStart());
+				WaitFor(() => errors != null);
+				Assert.Empty(errors);
+			}
+			finally
+			{
+				Manager.Instance.CurrentComProgress -= onProgress;
+				Manager.Instance.ConnectFinished -= onConnect;
+				Manager.Instance.UpdateDataFinished -= onUpdate;
+				Manager.Instance.Disconnect();
+			}
+		}
+
+		[Fact]
 		public void AMessageLoggerSavedOverALongerFileLeavesNothingOfIt()
 		{
 			string file = Path.GetTempFileName();
