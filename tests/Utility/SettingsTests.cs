@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using Evberen.Utility.Misc;
 using Evberen.Utility.Settings;
 using Xunit;
@@ -36,6 +39,34 @@ namespace Evberen.Tests.Utility
 			Assert.Equal("saved", SettingsManager.UserFile.Get("group", "text", "default"));
 			Directory.Delete(Path.Combine(EvberenPreferences.EvberenUserApplicationDataPath, "EvberenTestsUtilityOther"), true);
 			Directory.Delete(Path.Combine(EvberenPreferences.EvberenAllUsersApplicationDataPath, "EvberenTestsUtilityOther"), true);
+		}
+
+		[Fact]
+		public void ASaveWhileTheFileIsHeldElsewhereFails()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "EvberenTestsUtilityHeld.xml");
+			EvberenXmlDocument doc = new EvberenXmlDocument("settings");
+			string name = (string)typeof(EvberenXmlDocument).GetMethod("GetLoadSaveMutexName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(doc, new object[] { path });
+			// Another thread holds the file's mutex past the save's timeout, as another process that saves it.
+			using (ManualResetEvent held = new ManualResetEvent(false))
+			using (ManualResetEvent done = new ManualResetEvent(false))
+			{
+				Thread holder = new Thread(() =>
+				{
+					using (Mutex mutex = new Mutex(false, name))
+					{
+						mutex.WaitOne();
+						held.Set();
+						done.WaitOne();
+						mutex.ReleaseMutex();
+					}
+				});
+				holder.Start();
+				held.WaitOne();
+				Assert.Throws<TimeoutException>(() => doc.Save(path));
+				done.Set();
+				holder.Join();
+			}
 		}
 	}
 }

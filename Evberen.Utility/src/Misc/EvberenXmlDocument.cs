@@ -225,9 +225,9 @@ namespace Evberen.Utility.Misc {
 		/// <param name="filename">Filename with path.</param>
 		public override void Save(string filename) {
 			System.Threading.Mutex mx=new Mutex(false, GetLoadSaveMutexName(filename));
-			// On timeout nothing is written and the caller is not told.
+			// On timeout nothing is written, and the caller is told so.
 			if (mx.WaitOne(LoadSaveTimeout, true) == false) {
-				return;
+				throw new TimeoutException("'" + filename + "' is being loaded or saved elsewhere and was not saved.");
 			}
 			try {
 				base.Save(filename);
