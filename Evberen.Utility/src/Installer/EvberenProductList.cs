@@ -63,14 +63,14 @@ namespace Evberen.Utility.Installer
       {
         // Produktnamen holen
         int valueSizeBuffer = 260;
-        string strProductName = new string(' ', 260);
+        StringBuilder strProductName = new StringBuilder(260);
         FinderEntry entry = null;
         // If the product name cannot be read, entry stays null and the next assignment throws; the
         // catch then returns null, so the product is skipped.
-        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_PRODUCTNAME, strProductName, out valueSizeBuffer) == 0)
+        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_PRODUCTNAME, strProductName, ref valueSizeBuffer) == 0)
         {
           // Produktname entdeckt
-          string productname = strProductName.Substring(0, valueSizeBuffer);
+          string productname = strProductName.ToString(0, valueSizeBuffer);
 
           // Case-sensitive, like the filter in FinderBase.SearchExe.
           if (productname.IndexOf("EVBEREN") == -1)
@@ -87,19 +87,19 @@ namespace Evberen.Utility.Installer
 
         // Versions-String
         int valueSizeBufferVersion = 260;
-        string strAttVersion = new string(' ', 260);
-        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_VERSIONSTRING, strAttVersion, out valueSizeBufferVersion) == 0)
+        StringBuilder strAttVersion = new StringBuilder(260);
+        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_VERSIONSTRING, strAttVersion, ref valueSizeBufferVersion) == 0)
         {
-          entry.Version = strAttVersion.Substring(0, valueSizeBufferVersion);
+          entry.Version = strAttVersion.ToString(0, valueSizeBufferVersion);
         }
 
         // Installationsort
         int valueSizeBufferInstallLocation = 260;
-        string strAttInstallLocation = new string(' ', 260);
-        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_INSTALLLOCATION, strAttInstallLocation, out valueSizeBufferInstallLocation) == 0)
+        StringBuilder strAttInstallLocation = new StringBuilder(260);
+        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_INSTALLLOCATION, strAttInstallLocation, ref valueSizeBufferInstallLocation) == 0)
         {
           // Das Verzeichnis hat ein "\" am Ende!
-          entry.InstallLocation = strAttInstallLocation.Substring(0, valueSizeBufferInstallLocation);
+          entry.InstallLocation = strAttInstallLocation.ToString(0, valueSizeBufferInstallLocation);
           if (entry.InstallLocation == "")
           {
             // SearchLocation fills InstallLocationWithExe, PathWithExe and CommandLineArgs in both
@@ -114,10 +114,10 @@ namespace Evberen.Utility.Installer
 
         // Hersteller holen
         int valueSizeBufferPublisher = 260;
-        string strAttPublisher = new string(' ', 260);
-        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_PUBLISHER, strAttPublisher, out valueSizeBufferPublisher) == 0)
+        StringBuilder strAttPublisher = new StringBuilder(260);
+        if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_PUBLISHER, strAttPublisher, ref valueSizeBufferPublisher) == 0)
         {
-          entry.Publisher = strAttPublisher.Substring(0, valueSizeBufferPublisher);
+          entry.Publisher = strAttPublisher.ToString(0, valueSizeBufferPublisher);
         }
 
         return entry;
@@ -135,14 +135,14 @@ namespace Evberen.Utility.Installer
       {
         // Sized for the 38-character braced GUID plus terminator. The same buffer is reused and
         // overwritten on every iteration.
-        string strGuid = new string(' ', 39);
+        StringBuilder strGuid = new StringBuilder(39);
 
         // Each call rebuilds the list, so on failure Tools holds only the entries added before the
         // exception.
         this.tools.Clear();
         for (int index = 0; MsiApi.MsiEnumProducts(index, strGuid) == 0; index++)
         {
-          FinderEntry entry = this.SearchToolByGuidProducts(strGuid);
+          FinderEntry entry = this.SearchToolByGuidProducts(strGuid.ToString());
           if (entry != null)
           {
             this.tools.Add(entry);

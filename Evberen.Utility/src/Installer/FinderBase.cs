@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Text;
 using Microsoft.Win32;
 using Evberen.Utility.Logger;
 using Evberen.Utility.Ini;
@@ -62,7 +63,7 @@ namespace Evberen.Utility.Installer
     {
       // 39 characters leave room for a 38-character product GUID in braces plus the terminating
       // null that MsiEnumProducts writes.
-      string strGuid = new string(' ', 39);
+      StringBuilder strGuid = new StringBuilder(39);
       ArrayList foundentries = new ArrayList();
 
       try
@@ -75,15 +76,15 @@ namespace Evberen.Utility.Installer
           ++index;
           // Produktnamen holen
           int valueSizeBuffer = 260;
-          string strProductName = new string(' ', 260);
-          // On success valueSizeBuffer holds the character count actually written, so Substring
-          // cuts off the padding spaces.
-          if (MsiApi.MsiGetProductInfo(strGuid, INSTALLPROPERTY_PRODUCTNAME, strProductName, out valueSizeBuffer) == 0)
+          StringBuilder strProductName = new StringBuilder(260);
+          // valueSizeBuffer passes the buffer's size in; on success it holds the character count
+          // actually written, which ToString reads.
+          if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_PRODUCTNAME, strProductName, ref valueSizeBuffer) == 0)
           {
             // Produktname entdeckt
-            string productname = strProductName.Substring(0, valueSizeBuffer);
+            string productname = strProductName.ToString(0, valueSizeBuffer);
             // Keeps only the braced GUID and drops the terminator slot of the 39-character buffer.
-            string productguid = strGuid.Substring(0, 38);
+            string productguid = strGuid.ToString(0, 38);
 
             // Case-sensitive, so product names that contain the maker's name only in lower or
             // mixed case are skipped.
@@ -95,11 +96,11 @@ namespace Evberen.Utility.Installer
 
               // Versions-String
               int valueSizeBufferVersion = 260;
-              string strAttVersion = new string(' ', 260);
+              StringBuilder strAttVersion = new StringBuilder(260);
               string strVersion="";
-              if (MsiApi.MsiGetProductInfo(strGuid, INSTALLPROPERTY_VERSIONSTRING, strAttVersion, out valueSizeBufferVersion) == 0)
+              if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_VERSIONSTRING, strAttVersion, ref valueSizeBufferVersion) == 0)
               {
-                strVersion = strAttVersion.Substring(0, valueSizeBufferVersion);
+                strVersion = strAttVersion.ToString(0, valueSizeBufferVersion);
                 entry.Version = strVersion;
               }
               else
@@ -109,11 +110,11 @@ namespace Evberen.Utility.Installer
               }
               // Installationsort
               int valueSizeBufferInstallLocation = 260;
-              string strAttInstallLocation = new string(' ', 260);
-              if (MsiApi.MsiGetProductInfo(strGuid, INSTALLPROPERTY_INSTALLLOCATION, strAttInstallLocation, out valueSizeBufferInstallLocation) == 0)
+              StringBuilder strAttInstallLocation = new StringBuilder(260);
+              if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_INSTALLLOCATION, strAttInstallLocation, ref valueSizeBufferInstallLocation) == 0)
               {
                 // Das Verzeichnis hat ein "\" am Ende!
-                string path = strAttInstallLocation.Substring(0, valueSizeBufferInstallLocation);
+                string path = strAttInstallLocation.ToString(0, valueSizeBufferInstallLocation);
                 // An empty install location is only resolved through the registry when the name
                 // starts with the maker's name, checked case-insensitively; otherwise the entry
                 // keeps the empty path.
@@ -158,10 +159,10 @@ namespace Evberen.Utility.Installer
               }
               // Hersteller holen
               int valueSizeBufferPublisher = 260;
-              string strAttPublisher = new string(' ', 260);
-              if (MsiApi.MsiGetProductInfo(strGuid, INSTALLPROPERTY_PUBLISHER, strAttPublisher, out valueSizeBufferPublisher) == 0)
+              StringBuilder strAttPublisher = new StringBuilder(260);
+              if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_PUBLISHER, strAttPublisher, ref valueSizeBufferPublisher) == 0)
               {
-                entry.Publisher = strAttPublisher.Substring(0, valueSizeBufferPublisher);
+                entry.Publisher = strAttPublisher.ToString(0, valueSizeBufferPublisher);
               }
               else
               {
