@@ -219,6 +219,12 @@ namespace Evberen.Tests.Com
 			Assert.True(parameters.SetXmlDialogParameters(saved));
 			Assert.Equal("127.0.0.1", parameters.pddCurrent.GetInstanceName());
 			Assert.Equal("127.0.0.1", parameters.pddCurrent.GetParameterById(1001).GetParameter().GetStringValue());
+			// A description and a parameter made from the XML wrap the values it holds.
+			XmlNode address = saved.SelectSingleNode("//parameterdesc[Id='1001']");
+			Assert.Equal("Address", new Evberen.Com.PDALI.ParameterDesc(address, parameters.pddCurrent).GetName());
+			XmlElement value = saved.CreateElement("Parameter");
+			value.InnerText = "42";
+			Assert.Equal(42UL, new Evberen.Com.PDALI.ParameterSimple(value, ParameterType.PT_DINT).dw);
 
 			bool? connected = null;
 			driver.ConnectStartFinishedEvent += (sender, success, error) => connected = success;

@@ -22,16 +22,16 @@ namespace Evberen.Com.PDALI
 		}
 		public ParameterDesc(XmlNode data, IDeviceDescription devicedescription)
 		{
-			Import(data, devicedescription);
+			this.evberenParameterDesc = ((ParameterDesc)Import(data, devicedescription)).evberenParameterDesc;
 		}
 
 		/// <summary>
 		/// Import does not build a description. It looks up the existing one by id and type through
-		/// devicedescription and loads the "Parameter" child into it. The node must have
+		/// devicedescription, loads the "Parameter" child into it and returns it. The node must have
 		/// ParameterType, Id, Name, Comment and Parameter children; if one is missing,
 		/// SelectSingleNode returns null and reading InnerText throws NullReferenceException.
 		/// </summary>
-		public static void Import(XmlNode data, IDeviceDescription devicedescription)
+		public static IParameterDesc Import(XmlNode data, IDeviceDescription devicedescription)
 		{
 			//
 			// Set parameter description
@@ -79,7 +79,7 @@ namespace Evberen.Com.PDALI
 			IParameterDesc evberenParameterDesc = devicedescription.GetParameterById(lId, evberenPaymentType);
 			if(evberenParameterDesc == null)
 			{
-				return ;
+				return null;
 			}
 
 			XmlNode dataParameter = data.SelectSingleNode("Parameter");
@@ -87,6 +87,7 @@ namespace Evberen.Com.PDALI
 			Parameter parameter = (Parameter)evberenParameterDesc.GetParameter();
 			if(parameter != null)
 				parameter.Import(dataParameter, evberenPaymentType);
+			return evberenParameterDesc;
 		}
 		
 		/// <summary>

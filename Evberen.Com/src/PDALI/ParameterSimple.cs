@@ -20,7 +20,7 @@ namespace Evberen.Com.PDALI
 			this.evberenParameter = evberenParameter;
 		}
 
-		public ParameterSimple(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt)
+		public ParameterSimple(System.Xml.XmlNode data, EvberenWrapper.ParameterType pt) : this(new EvberenParameterSimple())
 		{
 			Import(data, pt);
 		}
