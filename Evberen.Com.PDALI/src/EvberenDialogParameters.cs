@@ -73,10 +73,14 @@ namespace Evberen.Com.PDALI
         return new EvberenDeviceTable (m_pAllDt);
       }
       // Replaces the table only if one was already set; a null starting table is never
-      // overwritten.
+      // overwritten. Both gateway wrappers then refresh the new table.
       set {
         if( m_pAllDt != null )
+        {
           m_pAllDt = value.GetInternalDeviceTable();
+          m_pgpIn.SetAllDevices(m_pAllDt);
+          m_pgpOut.SetAllDevices(m_pAllDt);
+        }
       }
     }
      public unsafe EvberenDeviceDescription pddCurrent {

@@ -135,6 +135,13 @@ namespace Evberen.Com.PDALI
       return true;
     }
     /// <summary>
+    /// The table that RefreshDeviceTable fills.
+    /// </summary>
+    internal unsafe void SetAllDevices(DeviceTable* pdtAllDevices)
+    {
+      m_pdtAllDevices = pdtAllDevices;
+    }
+    /// <summary>
     /// Any nonzero value suppresses the initial gateway connect.
     /// </summary>
     public void SetDontConnectGateway(int dontconnectgateway)
