@@ -426,6 +426,11 @@ namespace Evberen.Com.PDALI
             }
         }
 
+        unsafe ~EvberenGUID()
+        {
+            EvberenModule.Delete(m_pguid);
+        }
+
         public unsafe EvberenGUID(System.Guid guid)
         {
             // Native storage must exist before the Guid setter writes into it.
@@ -908,8 +913,7 @@ namespace Evberen.Com.PDALI
 
         public unsafe void SetGUID(EvberenGUID guid)
         {      
-            // Passes the GUID's own native block, so the description gets a pointer into that
-            // EvberenGUID object.
+            // Passes the GUID's own native block, from which the description copies the GUID.
             m_pdd->SetGUID(guid.GetGCGUID());
         }
 
