@@ -3,6 +3,8 @@ using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using Evberen.Netmanage.Core;
+using Evberen.Netmanage.Core.CommandLine;
+using Evberen.Netmanage.Core.Commands;
 using Evberen.Netmanage.Core.Communication;
 using Evberen.Netmanage.Core.Communication.Packages;
 using Evberen.Netmanage.Core.Communication.Protocol;
@@ -63,6 +65,14 @@ namespace Evberen.Tests.Netmanage
 			Assert.Equal("PacDrive C600", controller["Controller"]);
 			Assert.Equal("127.0.0.5", controller["IP_Address"]);
 			Assert.Equal("V2.4.0", controller["FW_Version"]);
+		}
+
+		[Fact]
+		public void SignalCommandsAreTakenAsTheirUsageSpellsThem()
+		{
+			Assert.Contains("-NetmanageSignalOn <macAddress>", NetmanageCommandLineParser.GetUsage());
+			Assert.IsType<NetmanageSignalCommand>(NetmanageCommandLineParser.Parse(new string[] { "-NetmanageCommand", "-NetmanageSignalOn", "00:80:F4:00:00:0A" }));
+			Assert.IsType<NetmanageSignalCommand>(NetmanageCommandLineParser.Parse(new string[] { "-NetmanageCommand", "-NetmanageSignalOff", "00:80:F4:00:00:0A" }));
 		}
 
 		[Fact]

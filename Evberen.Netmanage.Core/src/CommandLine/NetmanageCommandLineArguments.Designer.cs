@@ -127,7 +127,7 @@ namespace Evberen.Netmanage.Core.CommandLine {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to -NetmanageSingalOff.
+        ///   Looks up a localized string similar to -NetmanageSignalOff.
         /// </summary>
         internal static string SignalOffName {
             get {
@@ -152,7 +152,7 @@ namespace Evberen.Netmanage.Core.CommandLine {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to -NetmanageSingalOn.
+        ///   Looks up a localized string similar to -NetmanageSignalOn.
         /// </summary>
         internal static string SignalOnName {
             get {
