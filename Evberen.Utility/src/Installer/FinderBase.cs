@@ -74,17 +74,18 @@ namespace Evberen.Utility.Installer
         while (MsiApi.MsiEnumProducts(index, strGuid) == 0)
         {
           ++index;
+          string guid = strGuid.ToString();
           // Produktnamen holen
           int valueSizeBuffer = 260;
           StringBuilder strProductName = new StringBuilder(260);
           // valueSizeBuffer passes the buffer's size in; on success it holds the character count
           // actually written, which ToString reads.
-          if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_PRODUCTNAME, strProductName, ref valueSizeBuffer) == 0)
+          if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_PRODUCTNAME, strProductName, ref valueSizeBuffer) == 0)
           {
             // Produktname entdeckt
             string productname = strProductName.ToString(0, valueSizeBuffer);
-            // Keeps only the braced GUID and drops the terminator slot of the 39-character buffer.
-            string productguid = strGuid.ToString(0, 38);
+            // Keeps only the 38 characters of the braced GUID.
+            string productguid = guid.Substring(0, 38);
 
             // Case-sensitive, so product names that contain the maker's name only in lower or
             // mixed case are skipped.
@@ -98,7 +99,7 @@ namespace Evberen.Utility.Installer
               int valueSizeBufferVersion = 260;
               StringBuilder strAttVersion = new StringBuilder(260);
               string strVersion="";
-              if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_VERSIONSTRING, strAttVersion, ref valueSizeBufferVersion) == 0)
+              if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_VERSIONSTRING, strAttVersion, ref valueSizeBufferVersion) == 0)
               {
                 strVersion = strAttVersion.ToString(0, valueSizeBufferVersion);
                 entry.Version = strVersion;
@@ -111,7 +112,7 @@ namespace Evberen.Utility.Installer
               // Installationsort
               int valueSizeBufferInstallLocation = 260;
               StringBuilder strAttInstallLocation = new StringBuilder(260);
-              if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_INSTALLLOCATION, strAttInstallLocation, ref valueSizeBufferInstallLocation) == 0)
+              if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_INSTALLLOCATION, strAttInstallLocation, ref valueSizeBufferInstallLocation) == 0)
               {
                 // Das Verzeichnis hat ein "\" am Ende!
                 string path = strAttInstallLocation.ToString(0, valueSizeBufferInstallLocation);
@@ -160,7 +161,7 @@ namespace Evberen.Utility.Installer
               // Hersteller holen
               int valueSizeBufferPublisher = 260;
               StringBuilder strAttPublisher = new StringBuilder(260);
-              if (MsiApi.MsiGetProductInfo(strGuid.ToString(), INSTALLPROPERTY_PUBLISHER, strAttPublisher, ref valueSizeBufferPublisher) == 0)
+              if (MsiApi.MsiGetProductInfo(guid, INSTALLPROPERTY_PUBLISHER, strAttPublisher, ref valueSizeBufferPublisher) == 0)
               {
                 entry.Publisher = strAttPublisher.ToString(0, valueSizeBufferPublisher);
               }
